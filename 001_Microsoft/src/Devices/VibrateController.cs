@@ -2,7 +2,6 @@ using System;
 
 using Android.App;
 using Android.Content;
-using Android.Util;
 using Android.OS;
 
 namespace Microsoft.Devices {

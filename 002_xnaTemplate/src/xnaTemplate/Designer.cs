@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using FenroNia;
-using FenroNia.ScreenSystem;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace xnaTemplate

@@ -13,7 +13,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Media;
 using FarseerPhysics.Common;
 using FenroNia;
-using FenroNia.GUI;
 
 namespace xnaTemplate
 {

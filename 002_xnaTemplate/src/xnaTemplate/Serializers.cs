@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Serialization;
 using System.IO;
 using System.IO.IsolatedStorage;
-using DMGUI_XamarinForms;
 using Microsoft.Xna.Framework;
 
 namespace xnaTemplate

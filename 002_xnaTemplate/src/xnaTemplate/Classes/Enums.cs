@@ -1,3 +1,7 @@
+global using VersionOfGame = xnaTemplate.Classes.Enums.VersionOfGame;
+global using ModeOfGame = xnaTemplate.Classes.Enums.ModeOfGame;
+global using TypeOfTarget = xnaTemplate.Designer.DesignTarget.TypeOfTarget;
+
 namespace xnaTemplate.Classes
 {
     public class Enums
@@ -8,4 +12,10 @@ namespace xnaTemplate.Classes
         public enum VersionOfGame { CLASSIC, MASTER, PHYSICS };
         public enum ModeOfGame { LEVEL, FREE };
     }
+}
+
+namespace xnaTemplate
+{
+    public enum TypeOfWall { WOOD, METAL };
+    public enum PowerUp { NONE, FAST, SPREAD };
 }
