@@ -554,7 +554,7 @@ namespace xnaTemplate
                 string topTenList = bigNew[2];
                 topTen.AddRange(ParseScores(topTenList));
 
-                LoadScores(topTen, neighbors);
+                LoadScores(neighbors, topTen);
             }
         }
         /// <summary>

@@ -1237,13 +1237,13 @@ namespace xnaTemplate
                         Globals.g_sounds.PlaySound("sfx/warning");
                         // Reset and delete only ask here. The work happens in the callbacks once
                         // the player answers.
-                        MessageBox.ShowYesNoBox(null, "Reset Level", "Are you sure you want to reset this entire level?", resetClicked);
+                        FenroNia.MessageBox.ShowYesNoBox(null, "Reset Level", "Are you sure you want to reset this entire level?", resetClicked);
                         ignoreSelection = true;
                         pnlMenu.Expanded = false;
                         break;
                     case MenuPanel.RESULT.Delete:
                         Globals.g_sounds.PlaySound("sfx/warning");
-                        MessageBox.ShowYesNoBox(null, "Delete Set", "Are you sure you want to delete this entire level?", deleteClicked);
+                        FenroNia.MessageBox.ShowYesNoBox(null, "Delete Set", "Are you sure you want to delete this entire level?", deleteClicked);
                         ignoreSelection = true;
                         pnlMenu.Expanded = false;
                         break;
@@ -2219,7 +2219,7 @@ namespace xnaTemplate
                             {
                                 result = RESULT.StarSetup;
                             }
-                            else if (WeightBounds.Contains(mX, mY))
+                            else if (WeightBounds.Contains(mX, mY) && Globals.SelectedMode == VersionOfGame.PHYSICS)
                             {
                                 int remainder = Designer.MAXIMUM_WEIGHTS - Designer.Weights.Count;
                                 if (remainder > 0)

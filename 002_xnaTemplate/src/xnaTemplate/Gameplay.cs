@@ -32,7 +32,7 @@ public class Gameplay
         }
 
         private bool renderDebugging = false;
-        private int MasterControlTop = -100;
+        private int MasterControlTop = 0;
         public static int _RoundSeconds = 45;
         public static int _RequiredKills = 20;
         public static float _TargetRadiusReduction = 0.04f;
@@ -132,13 +132,13 @@ public class Gameplay
             _debugView.LoadContent(graphics.GraphicsDevice, Content);
 
             // Some settings that makes it possible to throw items at very high speeds.
-            Settings.UseFPECollisionCategories = true;
-            Settings.ContinuousPhysics = true;
-            Settings.VelocityIterations = 4;
-            Settings.PositionIterations = 3;
+            FarseerPhysics.Settings.UseFPECollisionCategories = true;
+            FarseerPhysics.Settings.ContinuousPhysics = true;
+            FarseerPhysics.Settings.VelocityIterations = 4;
+            FarseerPhysics.Settings.PositionIterations = 3;
 
             physicsSteps = 4;
-            Settings.EnableDiagnostics = false;
+            FarseerPhysics.Settings.EnableDiagnostics = false;
         }
 
         public void ClearOldObjects()
@@ -257,7 +257,7 @@ public class Gameplay
             }
             else
             {
-                if( Globals.SelectedMode == VersionOfGame.LEVEL )
+                if( Globals.SelectedMode == VersionOfGame.CLASSIC )
                     lvl = GameLevels.Collection[game_idx];
                 else if (Globals.SelectedMode == VersionOfGame.MASTER)
                     lvl = GameLevels.Master[game_idx];
@@ -1235,7 +1235,7 @@ public class Gameplay
                             {
                                 case "normal":
                                     {
-                                        if ((GameMode == ModeOfGame.LEVEL && (Globals.SelectedMode == VersionOfGame.LEVEL || Globals.SelectedMode == VersionOfGame.PHYSICS))
+                                        if ((GameMode == ModeOfGame.LEVEL && (Globals.SelectedMode == VersionOfGame.CLASSIC || Globals.SelectedMode == VersionOfGame.PHYSICS))
                                                     && missile != null)
                                         {
 
@@ -2388,7 +2388,7 @@ public class Gameplay
 
                         if (IsCustomLevel == false)
                         {
-                            if (Globals.SelectedMode == VersionOfGame.LEVEL)
+                            if (Globals.SelectedMode == VersionOfGame.CLASSIC)
                                 difficulty = GameLevels.Collection[nt].Difficulty;
                             else if (Globals.SelectedMode == VersionOfGame.PHYSICS)
                                 difficulty = GameLevels.Physics[nt].Difficulty;
@@ -2405,7 +2405,7 @@ public class Gameplay
                         if (IsCustomLevel == true)
                             l = _SelectedLevels.Collection[nt];
                         else
-                            if (Globals.SelectedMode == VersionOfGame.LEVEL)
+                            if (Globals.SelectedMode == VersionOfGame.CLASSIC)
                             l = GameLevels.Collection[nt];
                         else if (Globals.SelectedMode == VersionOfGame.PHYSICS)
                             l = GameLevels.Physics[nt];
@@ -2418,9 +2418,9 @@ public class Gameplay
                             Color boxColor = new Color(150, 150, 105, 85);
 
                             if (current_throw_type == "normal")
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 255);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)255);
                             else
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 150);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)150);
 
                             spriteBatch.Draw(Resources.Images["images/staricon"], new Rectangle(0, MasterControlTop + 0, 80, 80), white);
 
@@ -2434,9 +2434,9 @@ public class Gameplay
 
 
                             if (current_throw_type == "bomb")
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 255);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)255);
                             else
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 150);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)150);
 
                             spriteBatch.Draw(Resources.Images["images/bombicon"], new Rectangle(80, MasterControlTop + 0, 80, 80), white);  // 80 added with normal
 
@@ -2450,9 +2450,9 @@ public class Gameplay
 
 
                             if (current_throw_type == "split")
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 255);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)255);
                             else
-                                white = new Color(Color.White.R, Color.White.G, Color.White.B, 150);
+                                white = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)150);
 
                             spriteBatch.Draw(Resources.Images["images/spliticon"], new Rectangle(160, MasterControlTop + 0, 80, 80), white);  // 160 added with normal
 
@@ -2569,9 +2569,9 @@ public class Gameplay
                     Color butColor ;
 
                     if (!Globals.frmGameMenu.Visible)
-                        butColor = new Color(Color.White.R, Color.White.G, Color.White.B, 150);
+                        butColor = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)150);
                     else
-                        butColor = new Color(Color.White.R, Color.White.G, Color.White.B, 0);
+                        butColor = new Color(Color.White.R, Color.White.G, Color.White.B, (byte)0);
 
                     if (showLevelWarning)
                     {

@@ -99,7 +99,7 @@ namespace xnaTemplate
         {
             // Each loader clears the previous buttons and page markers before rebuilding. This
             // lets the form be shown again without stacking duplicate controls.
-            if (Globals.SelectedMode == VersionOfGame.ORIGINAL)
+            if (Globals.SelectedMode == VersionOfGame.CLASSIC)
             {
                 LoadLevels();
             }

@@ -6,7 +6,6 @@ using FarseerPhysics.Factories;
 using FarseerPhysics.Collision.Shapes;
 using FarseerPhysics.Collision;
 using FarseerPhysics.Dynamics.Contacts;
-using FarseerPhysics.DebugView;
 using FarseerPhysics.Controllers;
 
 namespace xnaTemplate

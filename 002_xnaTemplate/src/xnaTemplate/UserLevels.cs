@@ -245,7 +245,7 @@ namespace xnaTemplate
 			{
 				// A set is loaded only when its extension matches the current mode.
 				if (
-					(f.Contains(".ulv") && Globals.SelectedMode == VersionOfGame.ENDLESS) ||
+					(f.Contains(".ulv") && Globals.SelectedMode == VersionOfGame.CLASSIC) ||
 					(f.Contains(".mlv") && Globals.SelectedMode == VersionOfGame.MASTER) ||
 					(f.Contains(".plv") && Globals.SelectedMode == VersionOfGame.PHYSICS)
 				)

@@ -1,0 +1,101 @@
+using System.Collections.Concurrent;
+using Microsoft.Xna.Framework;
+using Xunit;
+using xnaTemplate;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>
+    /// Starts the game once for the whole run, as Activity1 does (GameMain, then the ad
+    /// controller on its window), on a thread of its own, since the GL context belongs to the
+    /// thread that made it. Tests step it a frame at a time, tap at design coordinates through
+    /// the touch-screen stand-in and press Back as GameMain.Update does.
+    /// </summary>
+    public static class GameHost
+    {
+        private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
+        private static GameMain game;
+
+        static GameHost()
+        {
+            var started = new TaskCompletionSource();
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    Android.App.Application.Context = new Android.Content.Context { PackageName = "xnaTemplate" };
+                    var activity = new AndroidGameActivity();
+                    Game.Activity = activity;
+                    game = new GameMain();
+                    Globals.adController = new AdController();
+                    Globals.adController.Initialize(game.Window, activity, activity);
+                    while (!(Globals.GameLoadingComplete && Globals.frmMain != null && Globals.frmMain.Visible))
+                        game.RunOneFrame();
+                    started.SetResult();
+                }
+                catch (Exception e)
+                {
+                    started.SetException(e);
+                    return;
+                }
+                foreach (Action action in work.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true };
+            thread.Start();
+            started.Task.GetAwaiter().GetResult();
+        }
+
+        /// <summary>Runs a step on the game's thread and returns what it returns.</summary>
+        public static T Run<T>(Func<T> step)
+        {
+            var done = new TaskCompletionSource<T>();
+            work.Add(() =>
+            {
+                try { done.SetResult(step()); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public static void Run(Action step) => Run(() => { step(); return 0; });
+
+        public static void Frames(int count = 1) => Run(() =>
+        {
+            for (int i = 0; i < count; i++)
+                game.RunOneFrame();
+        });
+
+        /// <summary>A finger down and up at a point of the 800x480 design space.</summary>
+        public static void Tap(float x, float y)
+        {
+            Run(() => TouchScreen.Press(new Vector2(x, y)));
+            Frames(2);
+            Run(() => TouchScreen.Release(new Vector2(x, y)));
+            Frames(3);
+        }
+
+        /// <summary>A finger drawn from one point to another.</summary>
+        public static void Swipe(float x1, float y1, float x2, float y2)
+        {
+            Run(() => TouchScreen.Press(new Vector2(x1, y1)));
+            Frames();
+            for (int i = 1; i <= 5; i++)
+            {
+                Run(() => TouchScreen.Move(new Vector2(x1 + (x2 - x1) * i / 5, y1 + (y2 - y1) * i / 5)));
+                Frames();
+            }
+            Run(() => TouchScreen.Release(new Vector2(x2, y2)));
+            Frames(3);
+        }
+
+        /// <summary>Back as GameMain.Update handles it; true when the game would exit.</summary>
+        public static bool Back()
+        {
+            bool exits = Run(() => Globals.HandleBackButton());
+            Frames(2);
+            return exits;
+        }
+    }
+}
