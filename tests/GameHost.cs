@@ -17,8 +17,10 @@ namespace Tests
     {
         private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         private static GameMain game;
+        private static readonly Lazy<bool> started = new Lazy<bool>(Start);
 
-        static GameHost()
+        /// <summary>Not a static constructor: the game's thread reads this class's fields.</summary>
+        private static bool Start()
         {
             var started = new TaskCompletionSource();
             var thread = new Thread(() =>
@@ -45,11 +47,13 @@ namespace Tests
             }) { IsBackground = true };
             thread.Start();
             started.Task.GetAwaiter().GetResult();
+            return true;
         }
 
         /// <summary>Runs a step on the game's thread and returns what it returns.</summary>
         public static T Run<T>(Func<T> step)
         {
+            _ = started.Value;
             var done = new TaskCompletionSource<T>();
             work.Add(() =>
             {
