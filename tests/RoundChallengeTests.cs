@@ -81,6 +81,7 @@ namespace Tests
                 GameHost.Run(() =>
                 {
                     Globals.g_config.RoundHighScore = -1;
+                    new Serializers().SaveConfig(Globals.g_config);
                     new Serializers().SaveGame(Game._Session);
                     Game._Session.FreePlayKills = kills;
                     Game._Session.Score = 2300;
