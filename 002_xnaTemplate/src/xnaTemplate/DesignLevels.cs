@@ -260,8 +260,7 @@ namespace xnaTemplate
 
         private void cmdUpload_LeftClicked(Control sender)
         {
-            // An empty name blocks the upload. GetTypedChars turns a null or blank keyboard result
-            // into "", so a cancelled rename also ends up here.
+            // An empty name blocks the upload. A cancelled rename leaves the name unchanged.
             if (Levels.Name == "")
             {
                 Globals.g_sounds.PlaySound("sfx/warning");
@@ -422,13 +421,13 @@ namespace xnaTemplate
 
         protected void GetTypedChars(IAsyncResult r)
         {
-            // The keyboard result may be null when the input is cancelled. This is normalised to
-            // "" below.
+            // The keyboard result may be null when the input is cancelled. A cancelled or empty
+            // answer leaves the name as it was.
             string newname = Guide.EndShowKeyboardInput(r);
 
             if (String.IsNullOrEmpty(newname))
             {
-                newname = "";
+                return;
             }
             else
             {
