@@ -174,7 +174,7 @@ namespace xnaTemplate
                 return returnValue;
             }
 
-            string testUrl = "http://www.gardatiagames.example/ip/ip.html";  //replace this with any website URL
+            string testUrl = Environment.GetEnvironmentVariable("SGS_CONNECTION_TEST_URL") ?? "http://www.gardatiagames.example/ip/ip.html";  //replace this with any website URL
             try
             {
                 WebRequest webReq = WebRequest.Create(testUrl);
