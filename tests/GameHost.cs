@@ -50,7 +50,7 @@ namespace Tests
             return true;
         }
 
-        /// <summary>Runs a step on the game's thread and returns what it returns.</summary>
+        /// <summary>Runs a step on the game's thread and returns what it returns (not from inside a step: that waits for itself).</summary>
         public static T Run<T>(Func<T> step)
         {
             _ = started.Value;
