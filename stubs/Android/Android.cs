@@ -59,14 +59,12 @@ namespace Android.App
 
     public class Activity : Android.Content.Context
     {
-        public Android.Views.View ContentView { get; private set; }
-
         protected virtual void OnCreate(Android.OS.Bundle bundle) { }
 
         /// <summary>What the host calls when it creates the activity.</summary>
         public void PerformCreate(Android.OS.Bundle bundle) { OnCreate(bundle); }
 
-        public void SetContentView(Android.Views.View view) { ContentView = view; }
+        public void SetContentView(Android.Views.View view) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -124,9 +122,7 @@ namespace Android.Views
 
     public class ViewGroup : View
     {
-        public System.Collections.Generic.List<View> Children { get; } = new System.Collections.Generic.List<View>();
-
-        public void AddView(View child) { Children.Add(child); }
+        public void AddView(View child) { }
 
         public class LayoutParams
         {

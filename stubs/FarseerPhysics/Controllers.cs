@@ -15,8 +15,6 @@ namespace FarseerPhysics.Controllers
 
     public enum GravityType
     {
-        /// <summary>The pull falls off as 1 / distance.</summary>
-        Linear,
         /// <summary>The pull falls off as 1 / distance².</summary>
         DistanceSquared,
     }
@@ -28,8 +26,8 @@ namespace FarseerPhysics.Controllers
 
         /// <summary>
         /// A negative strength pulls bodies towards the controller's bodies, a positive one
-        /// pushes them away: at distance d a body speeds up by |strength| / d² (Linear:
-        /// |strength| / d) units a second each second, whatever its mass. Inside a source's
+        /// pushes them away: at distance d a body speeds up by |strength| / d² units a
+        /// second each second, whatever its mass. Inside a source's
         /// shape the pull stays what it is at the shape's edge.
         /// </summary>
         public GravityController(float strength)
@@ -60,7 +58,7 @@ namespace FarseerPhysics.Controllers
                     if (distance < 1e-4f)
                         continue;
                     float d = Math.Max(distance, source.Fixture.Shape.OuterRadius);
-                    float acceleration = GravityType == GravityType.DistanceSquared ? strength / (d * d) : strength / d;
+                    float acceleration = strength / (d * d);
                     body.Velocity += away / distance * (acceleration * dt);
                 }
             }
