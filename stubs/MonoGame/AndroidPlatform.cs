@@ -18,7 +18,7 @@ namespace Microsoft.Xna.Framework
         private AndroidGameWindow(GameWindow window)
         {
             this.window = window;
-            Game game = (Game)typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Game game = AndroidGameExtensions.RunningGame;
             if (game != null && !game.Components.Contains(TouchScreen.Instance))
                 game.Components.Add(TouchScreen.Instance);
         }
@@ -31,6 +31,10 @@ namespace Microsoft.Xna.Framework
     public static class AndroidGameExtensions
     {
         private static AndroidGameActivity activity;
+
+        /// <summary>The game that has been created (MonoGame keeps it internal).</summary>
+        internal static Game RunningGame =>
+            (Game)typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
         extension(Game)
         {

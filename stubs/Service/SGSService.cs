@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Net;
-using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework;
@@ -85,7 +84,7 @@ namespace ShurikenNinjaDroid.SGSService
 
         public SGSService()
         {
-            Game game = (Game)typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Game game = AndroidGameExtensions.RunningGame;
             game?.Components.Add(new Pump(game, completions));
 
             string url = Environment.GetEnvironmentVariable("SGS_CONNECTION_TEST_URL");
