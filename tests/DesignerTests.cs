@@ -1,6 +1,5 @@
 using System.IO;
 using System.Threading;
-using System.IO.IsolatedStorage;
 using System.Reflection;
 using FenroNia;
 using VersionOfGame = xnaTemplate.Classes.Enums.VersionOfGame;
@@ -14,19 +13,11 @@ namespace Tests
     {
         static readonly string[] files = { "custom.dat", "master.dat", "physics.dat", "cscores.dat" };
 
-        static T Get<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
         /// <summary>Clears the saved sets and scores, then opens the mode's Creator.</summary>
         static void OpenCreator(VersionOfGame mode)
         {
-            GameHost.Run(() =>
-            {
-                var store = IsolatedStorageFile.GetUserStoreForApplication();
-                foreach (string f in files)
-                    if (store.FileExists(f)) store.DeleteFile(f);
-                Globals._CustomScores = new CustomScores();
-            });
+            GameHost.Delete(files);
+            GameHost.Run(() => Globals._CustomScores = new CustomScores());
             // The Creator buttons sit on swiped pages; their own click handlers are called.
             string name = mode == VersionOfGame.PHYSICS ? "Physics" : mode == VersionOfGame.CLASSIC ? "Classic" : "Master";
             GameHost.Run(() => typeof(MainMenu).GetMethod("cmd" + name + "ModeLevelCreator_LeftClicked", BindingFlags.NonPublic | BindingFlags.Instance)
@@ -107,7 +98,7 @@ namespace Tests
                 Panel(520, 130); // metal wall on top
                 GameHost.Tap(400, 250); // selects the wall
                 GameHost.Tap(255, 350); // UNBOLT
-                GameHost.Run(() => Get<DesignControls>(Globals.frmDesigner, "frmControls").sldBlockSize.CurrentValue = 175);
+                GameHost.Run(() => GameHost.Field<DesignControls>(Globals.frmDesigner, "frmControls").sldBlockSize.CurrentValue = 175);
                 GameHost.Frames(2);
                 Menu(Test);
                 Assert.True(GameHost.Run(() => Globals.scrGame.Visible && Globals.scrGame.IsTestMode && !Globals.frmDesigner.Visible));
@@ -187,7 +178,7 @@ namespace Tests
                 Assert.True(scores.HighScore(0) > 0);
                 GameHost.Back(); // from the end screen to the list
                 Assert.True(GameHost.Run(() => Globals.frmDesignLevels.Visible
-                    && Get<SwipePager>(Globals.frmDesignLevels, "spLevels").Buttons[1].Child.Visible));
+                    && GameHost.Field<SwipePager>(Globals.frmDesignLevels, "spLevels").Buttons[1].Child.Visible));
             }
             finally { ToMainMenu(); }
         }

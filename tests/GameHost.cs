@@ -1,4 +1,6 @@
 using System.Collections.Concurrent;
+using System.IO.IsolatedStorage;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Xunit;
 using xnaTemplate;
@@ -92,6 +94,42 @@ namespace Tests
             }
             Run(() => TouchScreen.Release(new Vector2(x2, y2)));
             Frames(3);
+        }
+
+        /// <summary>Swipes the main menu's pages until the given one is centred.</summary>
+        public static void TurnTo(int page)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                int at = Run(() => Globals.frmMain.centeredPage);
+                if (at == page) return;
+                if (at < page) Swipe(720, 300, 80, 300); else Swipe(80, 300, 720, 300);
+                Frames(15);
+            }
+            Assert.Equal(page, Run(() => Globals.frmMain.centeredPage));
+        }
+
+        /// <summary>Deletes the saved files that match the patterns.</summary>
+        public static void Delete(params string[] patterns) => Run(() =>
+        {
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
+            foreach (string file in patterns.SelectMany(store.GetFileNames))
+                store.DeleteFile(file);
+        });
+
+        /// <summary>A field of an object, private ones too.</summary>
+        public static T Field<T>(object o, string name) =>
+            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+
+        /// <summary>What an action prints on the console.</summary>
+        public static string ConsoleOf(Action action)
+        {
+            var output = new StringWriter();
+            var previous = Console.Out;
+            Console.SetOut(output);
+            try { action(); }
+            finally { Console.SetOut(previous); }
+            return output.ToString();
         }
 
         /// <summary>Back as GameMain.Update handles it; true when the game would exit.</summary>

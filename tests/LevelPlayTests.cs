@@ -14,13 +14,7 @@ namespace Tests
         /// <summary>Swipes the main menu to a mode page and taps its mode button.</summary>
         private static void OpenMode(int page)
         {
-            int at;
-            while ((at = GameHost.Run(() => Globals.frmMain.centeredPage)) != page)
-            {
-                if (at < page) GameHost.Swipe(720, 100, 90, 100);
-                else GameHost.Swipe(90, 100, 720, 100);
-                GameHost.Frames(15);
-            }
+            GameHost.TurnTo(page);
             GameHost.Tap(400, 275);
         }
 
@@ -45,13 +39,6 @@ namespace Tests
                     GameHost.Back();
             }
             Assert.True(GameHost.Run(() => Globals.frmMain.Visible && !Globals.scrGame.Visible && !Globals.frmLevels.Visible));
-        }
-
-        private static void Delete(params string[] files)
-        {
-            using var storage = IsolatedStorageFile.GetUserStoreForApplication();
-            foreach (string f in files)
-                if (storage.FileExists(f)) storage.DeleteFile(f);
         }
 
         private static string Read(string file)
@@ -88,9 +75,9 @@ namespace Tests
         [Fact]
         public void ClassicLevelOneWonAfterAMissGivesSilverRestartAndAFirstThrowHitGivesGoldAndTheWhiteBelt()
         {
+            GameHost.Delete("ltrack.dat", "c_belt.dat");
             GameHost.Run(() =>
             {
-                Delete("ltrack.dat", "c_belt.dat");
                 Globals.LvlTracker.Throws[0] = -1;
                 Globals.ClassicBelt = null;
             });
@@ -167,7 +154,8 @@ namespace Tests
         [Fact]
         public void MasterWeaponBarPicksTheBombWhichAloneBreaksStoneTargets()
         {
-            GameHost.Run(() => { Delete("mtrack.dat"); Globals.MasterTracker.Throws[1] = -1; });
+            GameHost.Delete("mtrack.dat");
+            GameHost.Run(() => Globals.MasterTracker.Throws[1] = -1);
             try
             {
                 OpenMode(Master);
@@ -194,7 +182,8 @@ namespace Tests
         [Fact]
         public void ShintoLevelOneIsWonByCuttingTheChainThenHittingTheTarget()
         {
-            GameHost.Run(() => { Delete("ptrack.dat"); Globals.PhysicsTracker.Throws[0] = -1; });
+            GameHost.Delete("ptrack.dat");
+            GameHost.Run(() => Globals.PhysicsTracker.Throws[0] = -1);
             try
             {
                 OpenMode(Shinto);

@@ -1,4 +1,3 @@
-using System.IO.IsolatedStorage;
 using System.Reflection;
 using FenroNia;
 using xnaTemplate;
@@ -10,15 +9,6 @@ namespace Tests
     [Collection("Console")]
     public class MenuTests
     {
-        private static T Field<T>(object o, string name) =>
-            (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-
-        private static void Delete(string file) => GameHost.Run(() =>
-        {
-            using var store = IsolatedStorageFile.GetUserStoreForApplication();
-            if (store.FileExists(file)) store.DeleteFile(file);
-        });
-
         /// <summary>Presses Back until only the main menu is left.</summary>
         private static void BackToMenu()
         {
@@ -26,29 +16,6 @@ namespace Tests
                 && !Globals.frmTutorial.Visible && !Globals.scrGame.Visible && !Globals.frmGameMenu.Visible); i++)
                 GameHost.Back();
             Assert.True(GameHost.Run(() => Globals.frmMain.Visible && Globals.frmMain.Enabled));
-        }
-
-        /// <summary>Swipes the menu's pages until the given one is centred.</summary>
-        private static void TurnTo(int page)
-        {
-            for (int i = 0; i < 4; i++)
-            {
-                int at = GameHost.Run(() => Globals.frmMain.centeredPage);
-                if (at == page) return;
-                if (at < page) GameHost.Swipe(720, 300, 80, 300); else GameHost.Swipe(80, 300, 720, 300);
-                GameHost.Frames(15);
-            }
-            Assert.Equal(page, GameHost.Run(() => Globals.frmMain.centeredPage));
-        }
-
-        private static string Console(System.Action action)
-        {
-            var output = new StringWriter();
-            var previous = System.Console.Out;
-            System.Console.SetOut(output);
-            try { action(); }
-            finally { System.Console.SetOut(previous); }
-            return output.ToString();
         }
 
         [Fact]
@@ -59,12 +26,12 @@ namespace Tests
             {
                 GameHost.Tap(550, 415);
                 Assert.False(GameHost.Run(() => Globals.g_config.SoundEnabled));
-                Assert.Same(GameHost.Run(() => Resources.Images["images/soundoff"]), GameHost.Run(() => Field<Button>(menu, "cmdSound").UpImage));
+                Assert.Same(GameHost.Run(() => Resources.Images["images/soundoff"]), GameHost.Run(() => GameHost.Field<Button>(menu, "cmdSound").UpImage));
                 Assert.False(GameHost.Run(() => new Serializers().LoadConfig().SoundEnabled));
 
                 GameHost.Tap(645, 415);
                 Assert.False(GameHost.Run(() => Globals.g_config.MusicEnabled));
-                Assert.Same(GameHost.Run(() => Resources.Images["images/musicoff"]), GameHost.Run(() => Field<Button>(menu, "cmdMusic").UpImage));
+                Assert.Same(GameHost.Run(() => Resources.Images["images/musicoff"]), GameHost.Run(() => GameHost.Field<Button>(menu, "cmdMusic").UpImage));
                 Assert.False(GameHost.Run(() => new Serializers().LoadConfig().MusicEnabled));
                 Assert.False(GameHost.Run(() => Globals.g_sounds.IsSongPlaying()));
             }
@@ -75,14 +42,14 @@ namespace Tests
             }
             GameHost.Frames(3);
             Assert.True(GameHost.Run(() => Globals.g_config.SoundEnabled && new Serializers().LoadConfig().MusicEnabled));
-            Assert.Same(GameHost.Run(() => Resources.Images["images/musicon"]), GameHost.Run(() => Field<Button>(menu, "cmdMusic").UpImage));
+            Assert.Same(GameHost.Run(() => Resources.Images["images/musicon"]), GameHost.Run(() => GameHost.Field<Button>(menu, "cmdMusic").UpImage));
             Assert.True(GameHost.Run(() => Globals.g_sounds.currentSong == Globals.g_sounds.lstSongs[0] && Globals.g_sounds.IsSongPlaying()));
         }
 
         [Fact]
         public void RateOpensThisAppsStorePage()
         {
-            Assert.Contains("market://details?id=xnaTemplate", Console(() => GameHost.Tap(245, 415)));
+            Assert.Contains("market://details?id=xnaTemplate", GameHost.ConsoleOf(() => GameHost.Tap(245, 415)));
             Assert.True(GameHost.Run(() => Globals.frmMain.Visible));
         }
 
@@ -90,7 +57,7 @@ namespace Tests
         public void HelpTurnsThroughTheFourTutorialPagesAndReturnsToTheMenu()
         {
             var tutorial = GameHost.Run(() => Globals.frmTutorial);
-            string Page() => GameHost.Run(() => Field<PictureBox>(tutorial, "pbTut").BackgroundImage.Name);
+            string Page() => GameHost.Run(() => GameHost.Field<PictureBox>(tutorial, "pbTut").BackgroundImage.Name);
             try
             {
                 GameHost.Tap(153, 415);
@@ -113,29 +80,29 @@ namespace Tests
         [Fact]
         public void PagesTurnBySwipeShowPlayedOfTotalAndTheHintUntilTheFirstSwipe()
         {
-            Delete("swipe.dat");
+            GameHost.Delete("swipe.dat");
             var old = GameHost.Run(() => Globals.frmMain);
             var menu = GameHost.Run(() => { old.Hide(); Globals.frmMain = new MainMenu(); Globals.frmMain.Show(); return Globals.frmMain; });
             try
             {
                 GameHost.Frames(2);
-                Assert.True(GameHost.Run(() => Field<Label>(menu, "lblSwipe").Visible && new GameLevels().FileExists("swipe.dat")));
+                Assert.True(GameHost.Run(() => GameHost.Field<Label>(menu, "lblSwipe").Visible && new GameLevels().FileExists("swipe.dat")));
                 Assert.Equal(GameHost.Run(() => Globals.PhysicsTracker.Throws.Take(GameLevels.Physics.Count).Count(t => t > 0) + "/" + GameLevels.Physics.Count),
-                    GameHost.Run(() => Field<Button>(menu, "cmdPhysicsMode").Text));
-                TurnTo(1);
-                Assert.False(GameHost.Run(() => Field<Label>(menu, "lblSwipe").Visible));
+                    GameHost.Run(() => GameHost.Field<Button>(menu, "cmdPhysicsMode").Text));
+                GameHost.TurnTo(1);
+                Assert.False(GameHost.Run(() => GameHost.Field<Label>(menu, "lblSwipe").Visible));
                 Assert.Equal(GameHost.Run(() => Globals.LvlTracker.Throws.Take(GameLevels.Collection.Count).Count(t => t > 0) + "/" + GameLevels.Collection.Count),
-                    GameHost.Run(() => Field<Button>(menu, "cmdClassicMode").Text));
-                TurnTo(3);
+                    GameHost.Run(() => GameHost.Field<Button>(menu, "cmdClassicMode").Text));
+                GameHost.TurnTo(3);
                 Assert.Equal(3, GameHost.Run(() => Globals.cur_menu_idx));
-                TurnTo(0);
+                GameHost.TurnTo(0);
             }
             finally
             {
                 GameHost.Run(() => { menu.Hide(); menu.Dispose(); Globals.frmMain = old; old.Show(); });
                 GameHost.Frames(2);
             }
-            Assert.False(GameHost.Run(() => Field<Label>(old, "lblSwipe").Visible));
+            Assert.False(GameHost.Run(() => GameHost.Field<Label>(old, "lblSwipe").Visible));
         }
 
         private static bool Visible(string screen) => GameHost.Run(() => (bool)((dynamic)typeof(Globals).GetField(screen).GetValue(null)).Visible);
@@ -145,10 +112,10 @@ namespace Tests
         {
             switch (screen)
             {
-                case "frmLevels": TurnTo(1); GameHost.Tap(399, 275); break;
-                case "frmDesignLevels": TurnTo(1); GameHost.Tap(202, 272); break;
-                case "frmUserLevels": TurnTo(1); GameHost.Tap(597, 272); break;
-                case "frmFreeStart": TurnTo(3); GameHost.Tap(405, 275); break;
+                case "frmLevels": GameHost.TurnTo(1); GameHost.Tap(399, 275); break;
+                case "frmDesignLevels": GameHost.TurnTo(1); GameHost.Tap(202, 272); break;
+                case "frmUserLevels": GameHost.TurnTo(1); GameHost.Tap(597, 272); break;
+                case "frmFreeStart": GameHost.TurnTo(3); GameHost.Tap(405, 275); break;
                 case "frmBeltList": GameHost.Tap(400, 422); break;
                 case "frmTutorial": GameHost.Tap(153, 415); break;
                 default:
@@ -182,29 +149,29 @@ namespace Tests
                 Assert.False(Visible(screen));
                 Assert.True(Visible(parent));
             }
-            finally { BackToMenu(); TurnTo(0); }
+            finally { BackToMenu(); GameHost.TurnTo(0); }
         }
 
         [Fact]
         public void BackOnTheMenuClosesAMessageBoxOrAlertFirstThenSavesThePageAndExits()
         {
-            Delete("menu_idx.dat");
+            GameHost.Delete("menu_idx.dat");
             GameHost.Run(() => MessageBox.ShowOKBox(null, "Title", "Text"));
             Assert.False(GameHost.Back());
             Assert.False(GameHost.Run(() => MessageBox.IsMessageBoxActive));
             GameHost.Run(() => Globals.frmBeltAlert.Show());
             Assert.False(GameHost.Back());
             Assert.True(GameHost.Run(() => !Globals.frmBeltAlert.Visible && Globals.frmMain.Enabled));
-            TurnTo(2);
+            GameHost.TurnTo(2);
             try
             {
                 Assert.True(GameHost.Back());
                 Assert.Equal("2", GameHost.Run(() => (string)new Serializers().LoadFile("menu_idx.dat", typeof(string))));
             }
-            finally { TurnTo(0); }
+            finally { GameHost.TurnTo(0); }
         }
 
-        private static Android.Views.View Banner => GameHost.Run(() => Field<Android.Views.View>(Globals.adController, "adMobView"));
+        private static Android.Views.View Banner => GameHost.Run(() => GameHost.Field<Android.Views.View>(Globals.adController, "adMobView"));
 
         [Fact]
         public void TheBannerShowsDuringPlayOnlyAndNeverOverAMessageBox()
@@ -241,14 +208,14 @@ namespace Tests
                 Assert.True(GameHost.Run(() => Globals.frmLevels.Visible && !Globals.scrGame.Visible));
                 Assert.Equal(Android.Views.ViewStates.Invisible, Banner.Visibility);
             }
-            finally { BackToMenu(); TurnTo(0); }
+            finally { BackToMenu(); GameHost.TurnTo(0); }
             Assert.Equal(Android.Views.ViewStates.Invisible, Banner.Visibility);
         }
 
         [Fact]
         public void LeavingDuringARoundSavesTheSession()
         {
-            Delete("rndsess.dat");
+            GameHost.Delete("rndsess.dat");
             try
             {
                 Open("frmFreeStart");
@@ -258,7 +225,7 @@ namespace Tests
                     .Invoke(typeof(GameHost).GetField("game", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), new object[] { null, EventArgs.Empty }));
                 Assert.True(GameHost.Run(() => new Serializers().SaveGameExists()));
             }
-            finally { BackToMenu(); TurnTo(0); }
+            finally { BackToMenu(); GameHost.TurnTo(0); }
         }
     }
 }

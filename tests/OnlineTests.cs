@@ -23,12 +23,10 @@ namespace Tests
             port.Stop();
         }
 
-        static T Get<T>(object o, string name) => (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-
         /// <summary>A field of the download list, read on the game's thread.</summary>
-        static T Dl<T>(string name) => GameHost.Run(() => Get<T>(Globals.frmUserLevelDownload, name));
+        static T Dl<T>(string name) => GameHost.Run(() => GameHost.Field<T>(Globals.frmUserLevelDownload, name));
 
-        static bool Idle() => !Get<bool>(Globals.frmUserLevelDownload, "ServiceCallInProgress");
+        static bool Idle() => !GameHost.Field<bool>(Globals.frmUserLevelDownload, "ServiceCallInProgress");
 
         /// <summary>Steps the game until done (read on the game's thread) holds.</summary>
         static void Until(Func<bool> done)
@@ -48,12 +46,6 @@ namespace Tests
         }
 
         static IsolatedStorageFile Store => IsolatedStorageFile.GetUserStoreForApplication();
-
-        static void Delete(params string[] patterns) => GameHost.Run(() =>
-        {
-            foreach (string f in patterns.SelectMany(Store.GetFileNames))
-                Store.DeleteFile(f);
-        });
 
         static bool Exists(string file) => GameHost.Run(() => Store.FileExists(file));
 
@@ -105,7 +97,7 @@ namespace Tests
         [Fact]
         public void RankingsAskTheNameOnceAndShowNeighboursAndTopTen()
         {
-            Delete("scorname.dat");
+            GameHost.Delete("scorname.dat");
             GameHost.Run(() =>
             {
                 for (int i = 0; i < 12; i++)
@@ -115,11 +107,11 @@ namespace Tests
             {
                 Console.SetIn(new StringReader("  Ninja #1!  \n"));
                 GameHost.Tap(400, 422);
-                var ticker = GameHost.Run(() => Get<Ticker>(Globals.frmBeltList, "ticScores"));
+                var ticker = GameHost.Run(() => GameHost.Field<Ticker>(Globals.frmBeltList, "ticScores"));
                 Until(() => ticker.Visible);
                 Assert.Equal("Ninja 1!", GameHost.Run(() => new Serializers().LoadFile("scorname.dat", typeof(string))));
 
-                var items = GameHost.Run(() => Get<List<TickerItem>>(ticker, "items")
+                var items = GameHost.Run(() => GameHost.Field<List<TickerItem>>(ticker, "items")
                     .Select(t => string.Join(" ", t.Controls.OfType<Label>().Take(2).Select(l => l.Text))).ToList());
                 int top = items.IndexOf("TOP TEN OVERALL...");
                 Assert.Equal("MY CLOSEST COMPETITORS...", items[0]);
@@ -131,7 +123,7 @@ namespace Tests
                 Assert.True(GameHost.Run(() =>
                 {
                     BeltList.GetModeStats("CLASSIC", out int completed, out int total, out _, out _, out _);
-                    return Get<Label>(Globals.frmBeltList, "lblCompleted").Text == completed + " OF " + total + " LEVELS COMPLETED";
+                    return GameHost.Field<Label>(Globals.frmBeltList, "lblCompleted").Text == completed + " OF " + total + " LEVELS COMPLETED";
                 }));
 
                 // Asked once: the next visit syncs under the saved name.
@@ -152,7 +144,7 @@ namespace Tests
         [Fact]
         public void AnUploadedSetIsListedAndDownloaded()
         {
-            Delete("*.plv", "*.usc");
+            GameHost.Delete("*.plv", "*.usc");
             string name = "Upload " + Environment.TickCount % 10000;
             string kept = null;
             int levels = 0;
@@ -183,14 +175,14 @@ namespace Tests
             {
                 Home();
                 GameHost.Run(() => { if (kept != null) Globals._CustomLevels.Name = kept; });
-                Delete("*.plv");
+                GameHost.Delete("*.plv");
             }
         }
 
         [Fact]
         public void ADownloadedSetPlaysIsRatedOnceAndIsDeleted()
         {
-            Delete("*.plv", "*.usc");
+            GameHost.Delete("*.plv", "*.usc");
             string name = "Rated " + Environment.TickCount % 10000;
             Seed("Shuriken Physics", name);
             try
@@ -235,7 +227,7 @@ namespace Tests
         [Fact]
         public void RecentPagesEightSetsAtATime()
         {
-            Delete("*.plv");
+            GameHost.Delete("*.plv");
             Seed("Shuriken Physics", Enumerable.Range(1, 9).Select(i => "Page " + i).ToArray());
             try
             {
@@ -264,7 +256,7 @@ namespace Tests
         [InlineData("1~F~A~F~1~F~1~F~d|R|2~F~B~F~1~F~1~F~d", "A", "1 LVLs", "images/download/1star")]
         public void AListReplyFillsTheRows(string reply, string name, string levels, string stars)
         {
-            Delete("*.plv");
+            GameHost.Delete("*.plv");
             try
             {
                 OpenRecentList();
@@ -285,12 +277,12 @@ namespace Tests
         {
             string url = Environment.GetEnvironmentVariable(Setting);
             Environment.SetEnvironmentVariable(Setting, null);
-            Delete("*.plv");
+            GameHost.Delete("*.plv");
             GameHost.Run(() => new Serializers().SaveFile("Offline", "scorname.dat"));
             try
             {
                 GameHost.Tap(400, 422);
-                Assert.Equal("CANNOT CONNECT TO SERVERS. TRY AGAIN LATER.", GameHost.Run(() => Get<Label>(Globals.frmBeltList, "lblHeaderMessage").Text));
+                Assert.Equal("CANNOT CONNECT TO SERVERS. TRY AGAIN LATER.", GameHost.Run(() => GameHost.Field<Label>(Globals.frmBeltList, "lblHeaderMessage").Text));
                 Home();
 
                 ShowPhysicsPage();
@@ -301,7 +293,7 @@ namespace Tests
 
                 GameHost.Run(() => { Globals.frmUserLevelDownload.Close(); Globals.frmUserLevelConfirm.LevelID = "1"; Globals.frmUserLevelConfirm.Show(); });
                 GameHost.Tap(175, 425);
-                Assert.StartsWith("Sorry, we failed to download", GameHost.Run(() => Get<Label>(Globals.frmUserLevelConfirm, "lblMessage").Text));
+                Assert.StartsWith("Sorry, we failed to download", GameHost.Run(() => GameHost.Field<Label>(Globals.frmUserLevelConfirm, "lblMessage").Text));
             }
             finally
             {

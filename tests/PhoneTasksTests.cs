@@ -11,12 +11,7 @@ namespace Tests
         private static string Run(System.Action action)
         {
             Android.App.Application.Context = new Android.Content.Context { PackageName = "xnaTemplate" };
-            var output = new StringWriter();
-            var previous = Console.Out;
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(previous); }
-            return output.ToString();
+            return GameHost.ConsoleOf(action);
         }
 
         [Fact]

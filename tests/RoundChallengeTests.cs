@@ -15,11 +15,7 @@ namespace Tests
         /// <summary>Swipes to the Round Challenge page and taps its button, then New.</summary>
         private static void StartRound()
         {
-            for (int i = 0; i < 3 && GameHost.Run(() => Globals.frmMain.centeredPage) != 3; i++)
-            {
-                GameHost.Swipe(650, 150, 150, 150);
-                GameHost.Frames(15);
-            }
+            GameHost.TurnTo(3);
             GameHost.Tap(405, 275);
             Assert.True(GameHost.Run(() => Globals.frmFreeStart.Visible && !Globals.frmMain.Visible));
             GameHost.Tap(410, 425);
@@ -37,7 +33,7 @@ namespace Tests
         }
 
         private static IList Private(string name) =>
-            (IList)typeof(Gameplay).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+            GameHost.Field<IList>(Game, name);
 
         /// <summary>A throw up and to the left, where no target stands.</summary>
         private static void Throw() => GameHost.Tap(100, 40);
