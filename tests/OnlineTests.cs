@@ -141,6 +141,32 @@ namespace Tests
             }
         }
 
+        /// <summary>A name that the filter keeps with the reply's separators in it syncs, on every visit.</summary>
+        [Fact]
+        public void ANameWithTheReplysSeparatorsSyncs()
+        {
+            GameHost.Delete("scorname.dat");
+            try
+            {
+                Console.SetIn(new StringReader("Ki|ri~x\n"));
+                GameHost.Tap(400, 422);
+                var ticker = GameHost.Run(() => GameHost.Field<Ticker>(Globals.frmBeltList, "ticScores"));
+                Until(() => ticker.Visible);
+                Assert.Contains(GameHost.Run(() => GameHost.Field<List<TickerItem>>(ticker, "items")
+                    .Select(t => string.Join(" ", t.Controls.OfType<Label>().Take(2).Select(l => l.Text))).ToList()), item => item.EndsWith(". Kirix"));
+
+                GameHost.Back();
+                GameHost.Tap(400, 422);
+                Until(() => ticker.Visible);
+                Assert.True(GameHost.Run(() => Globals.frmBeltList.Visible));
+            }
+            finally
+            {
+                Console.SetIn(new StringReader(""));
+                Home();
+            }
+        }
+
         [Fact]
         public void AnUploadedSetIsListedAndDownloaded()
         {

@@ -165,7 +165,8 @@ namespace ShurikenNinjaDroid.SGSService
                 Player me = players.FirstOrDefault(p => p.Id == id);
                 if (me == null)
                     players.Add(me = new Player { Id = id });
-                me.Name = name; me.Device = device;
+                // The reply's separators, '|' and '~', are kept out of the name written back.
+                me.Name = name.Replace("|", "").Replace("~", ""); me.Device = device;
                 me.Overall = overall; me.Gold = gold; me.Silver = silver; me.Bronze = bronze; me.Completed = completed;
 
                 List<Player> ranked = players.OrderByDescending(p => p.Overall).ToList();
