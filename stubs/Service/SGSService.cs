@@ -1,4 +1,4 @@
-// Stand-in for the game's web service (ShurikenNinjaDroid.SGSService): it keeps what it is sent
+// Stand-in for the game's web service (the SGSService class in Globals.torteno_service): it keeps what it is sent
 // (uploaded level sets, ratings, scores) for as long as the game runs and answers from that,
 // through the async methods and Completed events the game calls. The events are raised on the
 // game's thread on its next frame, as the callers expect a reply to come later. When the setting
