@@ -1,4 +1,3 @@
-using System.Reflection;
 using FenroNia;
 using xnaTemplate;
 using Xunit;
@@ -210,22 +209,6 @@ namespace Tests
             }
             finally { BackToMenu(); GameHost.TurnTo(0); }
             Assert.Equal(Android.Views.ViewStates.Invisible, Banner.Visibility);
-        }
-
-        [Fact]
-        public void LeavingDuringARoundSavesTheSession()
-        {
-            GameHost.Delete("rndsess.dat");
-            try
-            {
-                Open("frmFreeStart");
-                GameHost.Tap(410, 425);
-                Assert.True(GameHost.Run(() => Globals.scrGame.Visible && Globals.scrGame.LevelIDX == -999));
-                GameHost.Run(() => typeof(Microsoft.Xna.Framework.Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(typeof(GameHost).GetField("game", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), new object[] { null, EventArgs.Empty }));
-                Assert.True(GameHost.Run(() => new Serializers().SaveGameExists()));
-            }
-            finally { BackToMenu(); GameHost.TurnTo(0); }
         }
     }
 }

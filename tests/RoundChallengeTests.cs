@@ -149,6 +149,51 @@ namespace Tests
             finally { BackToMenu(); }
         }
 
+        /// <summary>Back on a lost round's Game Over screen leaves no round to resume.</summary>
+        [Fact]
+        public void BackOnALostRoundLeavesNothingToResume()
+        {
+            try
+            {
+                StartRound();
+                GameHost.Run(() => Game._Session.time_remaining = System.TimeSpan.FromSeconds(0.1));
+                GameHost.Frames(45);
+                Assert.True(GameHost.Run(() => Globals.frmFreeEnd.Visible && !Globals.frmFreeEnd.AsWinner));
+                GameHost.Back();
+                Assert.True(GameHost.Run(() => Globals.frmMain.Visible && !new Serializers().SaveGameExists()));
+                Assert.False(ResumeButton().Visible);
+            }
+            finally { BackToMenu(); }
+        }
+
+        /// <summary>Leaving the program (focus lost) saves a round in play, but not an ordinary level.</summary>
+        [Fact]
+        public void LeavingTheProgramSavesARoundButNotALevel()
+        {
+            void Deactivate() => GameHost.Run(() => typeof(Microsoft.Xna.Framework.Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(FenroNia.Internal.Manager.Game, new object[] { null, System.EventArgs.Empty }));
+            GameHost.Run(() => new Serializers().RemoveSaveGame());
+            try
+            {
+                GameHost.TurnTo(1);
+                GameHost.Tap(400, 275);
+                GameHost.Tap(74, 149);
+                Assert.True(GameHost.Run(() => Game.Visible && Game.LevelIDX == 0));
+                Deactivate();
+                GameHost.Back();
+                GameHost.Tap(390, 150);
+                GameHost.Back();
+                Assert.True(GameHost.Run(() => Globals.frmMain.Visible && !new Serializers().SaveGameExists()));
+                Assert.False(ResumeButton().Visible);
+
+                StartRound();
+                GameHost.Run(() => Game._Session.FreePlayRound = 4);
+                Deactivate();
+                Assert.Equal(4, GameHost.Run(() => new Serializers().LoadGame().FreePlayRound));
+            }
+            finally { BackToMenu(); }
+        }
+
         /// <summary>Hitting a FAST target makes the next throws fast; a SPREAD target makes them three stars.</summary>
         [Theory]
         [InlineData(PowerUp.FAST, 1, true)]

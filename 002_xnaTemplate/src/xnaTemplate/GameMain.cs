@@ -52,7 +52,8 @@ namespace xnaTemplate
                 GameLevels levels = new GameLevels();
                 levels.SaveCustom();
             }
-            if (Globals.scrGame != null && Globals.scrGame.Visible)
+            // Only a challenge (-999) is saved, so that the menu offers to resume it.
+            if (Globals.scrGame != null && Globals.scrGame.Visible && Globals.scrGame.LevelIDX == -999)
             {
                 Serializers serializers = new Serializers();
                 serializers.SaveGame(Globals.scrGame._Session);

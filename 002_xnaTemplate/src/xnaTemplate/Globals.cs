@@ -491,7 +491,7 @@ namespace xnaTemplate
             else if (scrGame != null && scrGame.Visible)
             {
                 // -999 marks free-play mode, which has its own end screen and saves the session
-                // when leaving.
+                // when leaving, unless the round was lost: the loss deleted it.
                 if (scrGame.LevelIDX == -999)
                 {
                     if (frmFreeEnd.Visible && frmFreeEnd.AsWinner)
@@ -502,7 +502,8 @@ namespace xnaTemplate
                     {
                         frmFreeEnd.Close();
                         scrGame.Hide();
-                        m_serializers.SaveGame(scrGame._Session);
+                        if (!scrGame.GameOver || scrGame._Session.FreePlayAdvanced)
+                            m_serializers.SaveGame(scrGame._Session);
                         g_sounds.GamePlayPlaying = false;
                         frmMain.Show();
                     }
