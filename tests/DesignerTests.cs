@@ -197,8 +197,7 @@ namespace Tests
                 GameHost.Tap(60, 340); // bomb
                 GameHost.Tap(60, 440); // split
                 if (back) GameHost.Back();
-                else GameHost.Run(() => typeof(Microsoft.Xna.Framework.Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(FenroNia.Internal.Manager.Game, new object[] { null, System.EventArgs.Empty }));
+                else GameHost.Deactivate();
                 Level level = Saved().Collection[0];
                 Assert.Equal(new[] { "WOOD" }, level.TargetTypes);
                 Assert.Equal(new[] { "normal", "normal", "normal", "bomb", "split" }, level.Stars);

@@ -132,6 +132,10 @@ namespace Tests
             return output.ToString();
         }
 
+        /// <summary>The program losing focus, as the phone's Deactivated.</summary>
+        public static void Deactivate() => Run(() => typeof(Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(game, new object[] { null, EventArgs.Empty }));
+
         /// <summary>Back as GameMain.Update handles it; true when the game would exit.</summary>
         public static bool Back()
         {

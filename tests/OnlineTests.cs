@@ -94,6 +94,10 @@ namespace Tests
             return id;
         }
 
+        /// <summary>Each ticker entry's first two labels (rank and name, or a heading).</summary>
+        static List<string> TickerItems(Ticker ticker) => GameHost.Run(() => GameHost.Field<List<TickerItem>>(ticker, "items")
+            .Select(t => string.Join(" ", t.Controls.OfType<Label>().Take(2).Select(l => l.Text))).ToList());
+
         [Fact]
         public void RankingsAskTheNameOnceAndShowNeighboursAndTopTen()
         {
@@ -111,8 +115,7 @@ namespace Tests
                 Until(() => ticker.Visible);
                 Assert.Equal("Ninja 1!", GameHost.Run(() => new Serializers().LoadFile("scorname.dat", typeof(string))));
 
-                var items = GameHost.Run(() => GameHost.Field<List<TickerItem>>(ticker, "items")
-                    .Select(t => string.Join(" ", t.Controls.OfType<Label>().Take(2).Select(l => l.Text))).ToList());
+                var items = TickerItems(ticker);
                 int top = items.IndexOf("TOP TEN OVERALL...");
                 Assert.Equal("MY CLOSEST COMPETITORS...", items[0]);
                 Assert.Contains("13. Ninja 1!", items.Take(top));
@@ -152,8 +155,7 @@ namespace Tests
                 GameHost.Tap(400, 422);
                 var ticker = GameHost.Run(() => GameHost.Field<Ticker>(Globals.frmBeltList, "ticScores"));
                 Until(() => ticker.Visible);
-                Assert.Contains(GameHost.Run(() => GameHost.Field<List<TickerItem>>(ticker, "items")
-                    .Select(t => string.Join(" ", t.Controls.OfType<Label>().Take(2).Select(l => l.Text))).ToList()), item => item.EndsWith(". Kirix"));
+                Assert.Contains(TickerItems(ticker), item => item.EndsWith(". Kirix"));
 
                 GameHost.Back();
                 GameHost.Tap(400, 422);

@@ -170,8 +170,6 @@ namespace Tests
         [Fact]
         public void LeavingTheProgramSavesARoundButNotALevel()
         {
-            void Deactivate() => GameHost.Run(() => typeof(Microsoft.Xna.Framework.Game).GetMethod("OnDeactivated", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(FenroNia.Internal.Manager.Game, new object[] { null, System.EventArgs.Empty }));
             GameHost.Run(() => new Serializers().RemoveSaveGame());
             try
             {
@@ -179,7 +177,7 @@ namespace Tests
                 GameHost.Tap(400, 275);
                 GameHost.Tap(74, 149);
                 Assert.True(GameHost.Run(() => Game.Visible && Game.LevelIDX == 0));
-                Deactivate();
+                GameHost.Deactivate();
                 GameHost.Back();
                 GameHost.Tap(390, 150);
                 GameHost.Back();
@@ -188,7 +186,7 @@ namespace Tests
 
                 StartRound();
                 GameHost.Run(() => Game._Session.FreePlayRound = 4);
-                Deactivate();
+                GameHost.Deactivate();
                 Assert.Equal(4, GameHost.Run(() => new Serializers().LoadGame().FreePlayRound));
             }
             finally { BackToMenu(); }
