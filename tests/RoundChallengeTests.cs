@@ -149,7 +149,7 @@ namespace Tests
             finally { BackToMenu(); }
         }
 
-        /// <summary>Back on a lost round's Game Over screen leaves no round to resume.</summary>
+        /// <summary>Focus lost and then Back on a lost round's Game Over screen leave no round to resume.</summary>
         [Fact]
         public void BackOnALostRoundLeavesNothingToResume()
         {
@@ -159,6 +159,7 @@ namespace Tests
                 GameHost.Run(() => Game._Session.time_remaining = System.TimeSpan.FromSeconds(0.1));
                 GameHost.Frames(45);
                 Assert.True(GameHost.Run(() => Globals.frmFreeEnd.Visible && !Globals.frmFreeEnd.AsWinner));
+                GameHost.Deactivate();
                 GameHost.Back();
                 Assert.True(GameHost.Run(() => Globals.frmMain.Visible && !new Serializers().SaveGameExists()));
                 Assert.False(ResumeButton().Visible);

@@ -52,8 +52,8 @@ namespace xnaTemplate
                 GameLevels levels = new GameLevels();
                 levels.SaveCustom();
             }
-            // Only a challenge (-999) is saved, so that the menu offers to resume it.
-            if (Globals.scrGame != null && Globals.scrGame.Visible && Globals.scrGame.LevelIDX == -999)
+            // Only a challenge (-999) that can go on (not over, or won) is saved, so that the menu offers to resume it.
+            if (Globals.scrGame != null && Globals.scrGame.Visible && Globals.scrGame.LevelIDX == -999 && (!Globals.scrGame.GameOver || Globals.scrGame._Session.FreePlayAdvanced))
             {
                 Serializers serializers = new Serializers();
                 serializers.SaveGame(Globals.scrGame._Session);
