@@ -170,6 +170,56 @@ namespace Tests
             finally { GameHost.TurnTo(0); }
         }
 
+        [Fact]
+        public void AMessageBoxOpenedOverAnotherOrFromItsAnswerStandsAlone()
+        {
+            int answered = -1;
+            try
+            {
+                var first = GameHost.Run(() =>
+                {
+                    MessageBox.ShowYesNoBox(null, "First", "Open the second?", i => MessageBox.ShowOKBox(null, "Second", "Opened by the answer."));
+                    return MessageBox.messageForm;
+                });
+                GameHost.Frames();
+                GameHost.Tap(680, 420);                 // Yes
+                Assert.True(GameHost.Run(() => MessageBox.IsMessageBoxActive && MessageBox.messageForm != first && !first.Visible));
+                GameHost.Tap(680, 420);                 // the second's OK
+                Assert.False(GameHost.Run(() => MessageBox.IsMessageBoxActive));
+
+                var earlier = GameHost.Run(() =>
+                {
+                    MessageBox.ShowYesNoBox(null, "First", "Shown under the second.", i => answered = i);
+                    return MessageBox.messageForm;
+                });
+                GameHost.Run(() => MessageBox.ShowOKBox(null, "Second", "Shown over the first."));
+                Assert.False(GameHost.Run(() => earlier.Visible));
+                GameHost.Frames();
+                GameHost.Tap(680, 420);
+                Assert.False(GameHost.Run(() => MessageBox.IsMessageBoxActive || earlier.Visible));
+                Assert.Equal(-1, answered);
+            }
+            finally { BackToMenu(); }
+        }
+
+        [Fact]
+        public void AWrappedLabelPlacesItsWholeBlockOfLinesByItsVerticalAlignment()
+        {
+            foreach (var alignment in new[] { VerticalAlignment.Center, VerticalAlignment.Bottom })
+            {
+                var (lines, top, height) = GameHost.Run(() =>
+                {
+                    var label = new Label { Size = new Size(200, 100), Font = Resources.Fonts["fonts/LastNinja14"], WrapText = true, VerticalAlignment = alignment };
+                    label.Text = "one two three four five six seven eight";
+                    label.Update();
+                    var text_lines = GameHost.Field<List<string>>(label, "text_lines");
+                    return (text_lines.Count, GameHost.Field<List<Microsoft.Xna.Framework.Vector2>>(label, "text_positions")[0].Y, label.Font.MeasureString(text_lines[0]).Y);
+                });
+                Assert.True(lines > 1);
+                Assert.Equal(alignment == VerticalAlignment.Center ? 100 - lines * height / 2 : 200 - lines * height, top, 3);
+            }
+        }
+
         private static Android.Views.View Banner => GameHost.Run(() => GameHost.Field<Android.Views.View>(Globals.adController, "adMobView"));
 
         [Fact]

@@ -56,7 +56,7 @@ namespace FenroNia
             // Integer division, so an odd width or height loses half a pixel before the text size
             // is subtracted.
             tpos += new Vector2(this.rectangle.Width / 2, this.rectangle.Height / 2);
-            Vector2 ts = this.Font.MeasureString(this.Text);
+            Vector2 ts = this.Font != null ? this.Font.MeasureString(this.Text) : Vector2.Zero;
             tpos -= ts / 2;
 
             this.TextPosition = tpos;
@@ -80,14 +80,13 @@ namespace FenroNia
         {
             if (draw_image != null)
             {
-                // Each flag overwrites fx instead of combining, so with both set only the vertical
-                // flip applies.
+                // The flags combine, so with both set the image is flipped both ways.
                 SpriteEffects fx = 0;
                 fx = SpriteEffects.None;
                 if (FlipHoriz)
                     fx = SpriteEffects.FlipHorizontally;
                 if (FlipVert)
-                    fx = SpriteEffects.FlipVertically;
+                    fx |= SpriteEffects.FlipVertically;
 
                 // Opacity 0.5 gives an alpha of 127; the backcolor's RGB tints the image.
                 Color faded_color = new Color((int)draw_backcolor.R, (int)draw_backcolor.G, (int)draw_backcolor.B, (int)(255 * this.Opacity));

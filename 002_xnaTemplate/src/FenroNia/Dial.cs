@@ -70,13 +70,11 @@ namespace FenroNia
         {
             if (this.BackgroundImage != null)
             {
-                // This uses the float constructor, which expects values from 0 to 1, with the byte
-                // channels 0 to 255.
-                Color newBackcolor = new Color((float)Backcolor.R, (float)Backcolor.G, (float)Backcolor.B, this.Opacity);
-                // The origin is the texture's centre only when the texture is the same size as the
-                // rectangle.
-                Vector2 rectOrigin = new Vector2(this.rectangle.Width / 2, this.rectangle.Height / 2);
-                sprite_batch.Draw(this.BackgroundImage, this.rectangle, null, newBackcolor, this.Rotation, rectOrigin, SpriteEffects.None, 0);
+                Color newBackcolor = new Color(new Vector4(Backcolor.ToVector3(), this.Opacity));
+                // The image turns about its own centre, which is drawn at the rectangle's centre.
+                Vector2 rectOrigin = new Vector2(this.BackgroundImage.Width / 2, this.BackgroundImage.Height / 2);
+                Rectangle centred = new Rectangle(this.rectangle.X + this.rectangle.Width / 2, this.rectangle.Y + this.rectangle.Height / 2, this.rectangle.Width, this.rectangle.Height);
+                sprite_batch.Draw(this.BackgroundImage, centred, null, newBackcolor, this.Rotation, rectOrigin, SpriteEffects.None, 0);
             }
         }
     }

@@ -107,10 +107,9 @@ namespace FenroNia
 
                     // The candidate is measured with a leading space, and a line that overflows is
                     // pushed before the current word is added. A single word wider than the label
-                    // therefore still ends up alone on an overlong line. If the very first word
-                    // overflows, an empty line is added first.
+                    // therefore still ends up alone on an overlong line, with no empty line before it.
                     string buffer = line + " " + word; // buffer is the candidate line for the label.
-                    if (Font.MeasureString(buffer).X > Size.Width)
+                    if (Font.MeasureString(buffer).X > Size.Width && line != "")
                     {
                         // last line is too long add it to the text lines.
                         text_lines.Add(line);
@@ -151,16 +150,15 @@ namespace FenroNia
 							position.X += (rectangle.Width) - (text_size.X);
 							break;
 					}
-					// Vertical alignment is applied to each line using that line's own height, not
-					// the height of the whole block. With several lines under Center or Bottom,
-					// the block is shifted by only one line's height.
+					// Vertical alignment places the whole block of lines, each line's height
+					// standing for every line's.
 					switch (VerticalAlignment)
 					{
 					case VerticalAlignment.Center:
-						position.Y += (rectangle.Height/2) - (text_size.Y/2);
+						position.Y += (rectangle.Height/2) - (text_lines.Count * text_size.Y/2);
 						break;
                     case VerticalAlignment.Bottom:
-						position.Y += (rectangle.Height) - (text_size.Y);
+						position.Y += (rectangle.Height) - (text_lines.Count * text_size.Y);
 						break;
 					}
 					text_positions.Add(position);
@@ -173,6 +171,12 @@ namespace FenroNia
         /// </summary>
         public void Draw(SpriteBatch sprite_batch)
         {
+            if (DrawBackcolor)
+            {
+                // The back rectangle is drawn before both images, so they show over it.
+                sprite_batch.Draw(Manager.Resources.pixel, rectangle, Backcolor);
+            }
+
             if (BackgroundImage != null)
             {
                 // The image is tinted with Backcolor and faded by Opacity. OverlayImage below is
@@ -185,13 +189,6 @@ namespace FenroNia
                 sprite_batch.Draw(OverlayImage, rectangle, new Color(new Vector4(Backcolor.ToVector3(), Opacity)));
             }
 
-            if (DrawBackcolor)
-            {
-                // The back rectangle is drawn after both images, so it covers them unless
-                // Backcolor is transparent.
-                sprite_batch.Draw(Manager.Resources.pixel, rectangle, Backcolor);
-            }
-
             for (int i = 0; i < text_lines.Count; i++)
             {
                 if (Angle == 0)
@@ -200,9 +197,8 @@ namespace FenroNia
 		            {
 		                Vector2 drop_shadow_offset = new Vector2(1, 1);
 		                drop_shadow_offset = drop_shadow_offset * DropShadowDistance;
-	                    // The shadow sits DropShadowDistance pixels diagonally plus one more, so
-	                    // the default distance of 1 draws it 2 pixels down and to the right.
-	                    sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + drop_shadow_offset + TextOffset + new Vector2(1, 1), DropShadowColor);
+	                    // The shadow sits DropShadowDistance pixels down and to the right.
+	                    sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + drop_shadow_offset + TextOffset, DropShadowColor);
 					}
 
                     sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + TextOffset, Forecolor);
@@ -211,9 +207,7 @@ namespace FenroNia
                 {
                     if (DropShadow)
                     {
-                        // Rotated text ignores DropShadowDistance and DropShadowColor and always
-                        // uses a black shadow offset by 1 pixel.
-                        sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + TextOffset + new Vector2(1, 1), Color.Black, Angle, new Vector2(0, 0), 1f, SpriteEffects.None, 1);
+                        sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + TextOffset + new Vector2(1, 1) * DropShadowDistance, DropShadowColor, Angle, new Vector2(0, 0), 1f, SpriteEffects.None, 1);
                     }
                     sprite_batch.DrawString(Font, text_lines[i], text_positions[i] + TextOffset, Forecolor, Angle, new Vector2(0, 0), 1f, SpriteEffects.None, 1);
                 }
@@ -934,10 +928,11 @@ public class Panorama : Control
             // Display items are rebuilt only when the item count changes, so replacing items
             // without changing the count needs RegenerateDisplay. A rebuild places items from x =
             // 0, not from the control's own position.
-            if (last_items != Items.Count && Items.Count > 0)
+            if (last_items != Items.Count)
             {
                 //Clear display items
                 display_items.Clear();
+                center_item = null;
 
                 // Create the display items
                 for (int i = 0; i < Items.Count; i++)
@@ -1071,9 +1066,7 @@ public class Panorama : Control
                 }
                 if (display_item.DrawRectangle.X < startx_lw)
                 {
-                    // This uses absolute values, so the wrap distance is only correct while both x
-                    // values are zero or positive.
-                    int center_difference = Math.Abs(display_item.DrawRectangle.X) - Math.Abs(startx_lw);
+                    int center_difference = startx_lw - display_item.DrawRectangle.X;
                     display_item.DrawRectangle.X = startx_rw - center_difference;
                 }
                 if (RectangleContains(center_position, display_item.DrawRectangle))
@@ -1214,14 +1207,14 @@ public class Panorama : Control
         /// </summary>
         public void Draw(SpriteBatch sprite_batch)
         {
+            // The solid Backcolor fill is drawn before the background image, so the image shows
+            // over it.
+            DrawRectangle(sprite_batch, Manager.Resources.pixel, rectangle, Backcolor, Opacity);
+
             if (BackgroundImage != null)
             {
                 sprite_batch.Draw(BackgroundImage, rectangle, new Color(new Vector4(Backcolor.ToVector3(), Opacity)));
             }
-
-            // The solid Backcolor fill is drawn after the background image, so it covers the image
-            // unless the fill is transparent.
-            DrawRectangle(sprite_batch, Manager.Resources.pixel, rectangle, Backcolor, Opacity);
 
             DrawBorder(sprite_batch, rectangle, BorderThickness, BorderColor, Opacity);
 

@@ -52,16 +52,14 @@ namespace FenroNia
             {
                 // Words are joined greedily; a line is closed when adding the next word would
                 // exceed the width, so a single word wider than the cell still stands alone on its
-                // own line.
+                // own line, with no empty line before it.
                 string[] words = this.Text.Split(' ');
                 string line = "";
                 foreach (string word in words)
                 {
                     string temp = line + " " + word;
-                    if (this.Font.MeasureString(temp).X > this.Size.Width)
+                    if (this.Font.MeasureString(temp).X > this.Size.Width && line != "")
                     {
-                        // The first word can close an empty line, adding a "" entry when it alone
-                        // does not fit.
                         this.text_lines.Add(line);
                         line = "";
                     }
@@ -95,12 +93,12 @@ namespace FenroNia
                 switch (this.VerticalAlignment)
                 {
                     case FenroNia.VerticalAlignment.Center:
-                        // Vertical alignment centres each line alone, so wrapped lines still stack
-                        // down from that centre.
-                        t_pos.Y += (this.rectangle.Height / 2) - (t_size.Y / 2);
+                        // The block of all the lines is centred, so wrapped lines stack down from
+                        // its top.
+                        t_pos.Y += (this.rectangle.Height / 2) - (this.text_lines.Count * t_size.Y / 2);
                         break;
                     case FenroNia.VerticalAlignment.Bottom:
-                        t_pos.Y += (this.rectangle.Height) - (t_size.Y);
+                        t_pos.Y += (this.rectangle.Height) - (this.text_lines.Count * t_size.Y);
                         break;
                 }
                 this.text_positions.Add(t_pos);
@@ -118,41 +116,40 @@ namespace FenroNia
                 sprite_batch.DrawString(this.Font, this.text_lines[i], this.text_positions[i], this.Forecolor);
             }
 
-            // Notes are drawn only when there is exactly one line and it is empty, which happens
-            // when the text is empty or WrapText is off with no text.
-            if (this.text_lines.Count == 1 && this.text_lines[0] == "")
+            // Notes are drawn only when there is exactly one line and it is blank, which happens
+            // when the text is empty (wrapping leaves a single space).
+            if (this.text_lines.Count == 1 && this.text_lines[0].Trim() == "")
             {
                 //Calculate Positions.
                 Vector2 pos1 = new Vector2(5, 4);
-                // The note offsets use Location, not the rectangle, so they ignore the parent
-                // offset that Update applies to the rectangle.
-                pos1 += new Vector2(this.Location.X, this.Location.Y);
+                // The note offsets are from the rectangle, which carries the parent offset.
+                pos1 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 // The offsets assume a small note font; in a 60x60 cell the middle note sits at
                 // (23,18) from the cell's corner.
                 Vector2 pos2 = new Vector2(this.Size.Width / 2 - 7, 4);
-                pos2 += new Vector2(this.Location.X, this.Location.Y);
+                pos2 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos3 = new Vector2(this.Size.Width - 17, 4);
-                pos3 += new Vector2(this.Location.X, this.Location.Y);
+                pos3 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos4 = new Vector2(5, this.Size.Height / 2 - 12);
-                pos4 += new Vector2(this.Location.X, this.Location.Y);
+                pos4 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos5 = new Vector2(this.Size.Width / 2 - 7, this.Size.Height / 2 - 12);
-                pos5 += new Vector2(this.Location.X, this.Location.Y);
+                pos5 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos6 = new Vector2(this.Size.Width - 16, this.Size.Height / 2 - 12);
-                pos6 += new Vector2(this.Location.X, this.Location.Y);
+                pos6 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos7 = new Vector2(5, this.Size.Height - 25);
-                pos7 += new Vector2(this.Location.X, this.Location.Y);
+                pos7 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos8 = new Vector2(this.Size.Width / 2 - 7, this.Size.Height - 25);
-                pos8 += new Vector2(this.Location.X, this.Location.Y);
+                pos8 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 Vector2 pos9 = new Vector2(this.Size.Width - 16, this.Size.Height - 25);
-                pos9 += new Vector2(this.Location.X, this.Location.Y);
+                pos9 += new Vector2(this.rectangle.X, this.rectangle.Y);
 
                 //Draw Notes
                 sprite_batch.DrawString(NoteFont, Notes[0], pos1, this.NoteColor);

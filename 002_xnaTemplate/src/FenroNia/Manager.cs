@@ -149,7 +149,7 @@ namespace FenroNia
                     aWidth = deviceManager.PreferredBackBufferWidth;
                     // The + 0.5f rounds to the nearest pixel before the cast to int.
                     aHeight = (int)((float)aWidth / targetAspectRatio + 0.5f);
-                    if (aWidth != deviceManager.PreferredBackBufferWidth)
+                    if (aHeight != deviceManager.PreferredBackBufferHeight)
                     {
                         aWidth = deviceManager.PreferredBackBufferWidth;
                         aHeight = (int)((float)aWidth / targetAspectRatio + 0.5f);
@@ -346,11 +346,13 @@ namespace FenroNia
             else
             {
                 // Have to recreate the graphics context as it was lost
+                Internal.Manager._sprite_batch.Dispose();
                 Internal.Manager._sprite_batch = new SpriteBatch(game.GraphicsDevice);
             }
             TouchPanel.EnabledGestures = GestureType.Hold | GestureType.HorizontalDrag;
-            // The manager is added to the game's components on every call, including repeat calls.
-            game.Components.Add(Internal.Manager);
+            // The manager is added to the game's components once, whichever call comes first.
+            if (!game.Components.Contains(Internal.Manager))
+                game.Components.Add(Internal.Manager);
         }
     }
 }

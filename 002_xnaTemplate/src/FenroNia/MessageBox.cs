@@ -126,10 +126,11 @@ namespace FenroNia
             // Marks the current input as consumed so the tap that opened the box does not also
             // reach controls underneath.
             Manager.Input.Handled = true;
+            // A box still open is closed first, dropping its callback, so the new one stands alone.
+            if (IsMessageBoxActive)
+                CloseMessageBox();
             if (_eventDelegate != null)
                 OnComplete += _eventDelegate;
-            // A second Show while a box is open replaces messageForm without closing the first
-            // form.
             messageForm = new MessageBoxForm(_params);
             messageForm.MessageBoxComplete += new MessageBoxForm.MessageBoxCompleteHandler(messageForm_MessageBoxComplete);
             messageForm.Show();
@@ -169,13 +170,12 @@ namespace FenroNia
         #region Event Handlers
         private static void messageForm_MessageBoxComplete(int buttonIndex)
         {
-            // Copied to a local so the null check and the call see the same delegate.
+            // Copied to a local before the close clears it. The box is closed before the callback,
+            // so a box opened inside the callback stays open.
             OnCompleteHandler handler = OnComplete;
+            CloseMessageBox();
             if (handler != null)
                 handler(buttonIndex);
-            // Runs after the callback, so the callback still sees IsMessageBoxActive as true; a
-            // box opened inside the callback would be closed here.
-            CloseMessageBox();
         }
         #endregion
     }
