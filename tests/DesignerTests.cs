@@ -183,6 +183,43 @@ namespace Tests
             finally { ToMainMenu(); }
         }
 
+        /// <summary>Custom levels give gold only: a win in more throws than the level's target shows
+        /// no star, and no header left from the loss before it.</summary>
+        [Fact]
+        public void ACustomLevelWonOverItsTargetThrowsShowsNoStarOrEarlierHeader()
+        {
+            OpenCreator(VersionOfGame.CLASSIC);
+            try
+            {
+                GameHost.Run(() =>
+                {
+                    Globals._CustomLevels.Collection.Add(GameLevels.Collection[0]); // difficulty 1
+                    new GameLevels().SaveCustom();
+                    Globals.frmDesignLevels.Hide();
+                    Globals.frmDesignLevels.Show();
+                });
+                GameHost.Frames(2);
+                GameHost.Tap(165, 138);
+                GameHost.Tap(545, 315);
+                for (int i = 0; i < 3; i++)
+                {
+                    GameHost.Tap(60, 10);              // straight up, off the screen
+                    GameHost.Frames(10);
+                }
+                for (int i = 0; i < 200 && !GameHost.Run(() => Globals.frmEnd.Visible); i++) GameHost.Frames();
+                Assert.Equal("Keep Trying!", GameHost.Run(() => GameHost.Field<Label>(Globals.frmEnd, "lblHeader").Text));
+
+                GameHost.Tap(390, 250);                 // Restart
+                GameHost.Tap(500, 150);                 // a miss
+                GameHost.Frames(45);
+                GameHost.Tap(500, 350);                 // a hit with the second throw
+                for (int i = 0; i < 200 && !GameHost.Run(() => Globals.frmEnd.Visible); i++) GameHost.Frames();
+                Assert.True(GameHost.Run(() => Globals.frmEnd.Winner && Globals.frmEnd.Throws == 2 && !GameHost.Field<PictureBox>(Globals.frmEnd, "pbStar").Visible));
+                Assert.Equal("", GameHost.Run(() => GameHost.Field<Label>(Globals.frmEnd, "lblHeader").Text));
+            }
+            finally { ToMainMenu(); }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]

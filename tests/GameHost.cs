@@ -12,14 +12,28 @@ namespace Tests
     /// <summary>
     /// Starts the game once for the whole run, as Activity1 does (GameMain, then the ad
     /// controller on its window), on a thread of its own, since the GL context belongs to the
-    /// thread that made it. Tests step it a frame at a time, tap at design coordinates through
-    /// the touch-screen stand-in and press Back as GameMain.Update does.
+    /// thread that made it; Back is pressed once while it loads. Tests step it a frame at a time,
+    /// tap at design coordinates through the touch-screen stand-in and press Back as
+    /// GameMain.Update does.
     /// </summary>
     public static class GameHost
     {
         private static readonly BlockingCollection<Action> work = new BlockingCollection<Action>();
         private static GameMain game;
         private static readonly Lazy<bool> started = new Lazy<bool>(Start);
+
+        /// <summary>What Back returned while loading ran (true: the game would leave).</summary>
+        public static bool? BackWhileLoading { get; private set; }
+
+        /// <summary>Back, as a user may press it while loading runs, once the menu is made and before the designer is.</summary>
+        private class BackWhileLoadingPress(Game game) : GameComponent(game)
+        {
+            public override void Update(GameTime gameTime)
+            {
+                if (Globals.frmMain != null && Globals.frmDesigner == null && BackWhileLoading == null)
+                    BackWhileLoading = Globals.HandleBackButton();
+            }
+        }
 
         /// <summary>Not a static constructor: the game's thread reads this class's fields.</summary>
         private static bool Start()
@@ -35,8 +49,11 @@ namespace Tests
                     game = new GameMain();
                     Globals.adController = new AdController();
                     Globals.adController.Initialize(game.Window, activity, activity);
+                    var back = new BackWhileLoadingPress(game);
+                    game.Components.Add(back);
                     while (!(Globals.GameLoadingComplete && Globals.frmMain != null && Globals.frmMain.Visible))
                         game.RunOneFrame();
+                    game.Components.Remove(back);
                     started.SetResult();
                 }
                 catch (Exception e)

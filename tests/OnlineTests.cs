@@ -144,7 +144,7 @@ namespace Tests
             }
         }
 
-        /// <summary>A name that the filter keeps with the reply's separators in it syncs, on every visit.</summary>
+        /// <summary>A name typed with the reply's separators in it loses them before it is sent, and syncs on every visit.</summary>
         [Fact]
         public void ANameWithTheReplysSeparatorsSyncs()
         {
@@ -155,6 +155,7 @@ namespace Tests
                 GameHost.Tap(400, 422);
                 var ticker = GameHost.Run(() => GameHost.Field<Ticker>(Globals.frmBeltList, "ticScores"));
                 Until(() => ticker.Visible);
+                Assert.Equal("Kirix", GameHost.Run(() => new Serializers().LoadFile("scorname.dat", typeof(string))));
                 Assert.Contains(TickerItems(ticker), item => item.EndsWith(". Kirix"));
 
                 GameHost.Back();
@@ -249,6 +250,76 @@ namespace Tests
             finally
             {
                 Home();
+            }
+        }
+
+        /// <summary>The reply of a call that failed on the way (a dropped connection), to a screen's handler.</summary>
+        static void Failed(Func<object> screen, string handler, System.ComponentModel.AsyncCompletedEventArgs reply) => GameHost.Run(() =>
+            screen().GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen(), new object[] { Globals.torteno_service, reply }));
+
+        static void InProgress(object screen) => screen.GetType().GetField("ServiceCallInProgress", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, true);
+
+        [Fact]
+        public void AFailedReplyIsReportedAndEachScreenAnswersAgain()
+        {
+            GameHost.Delete("*.plv");
+            GameHost.Run(() => new Serializers().SaveFile("Dropped", "scorname.dat"));
+            Seed("Shuriken Physics", "After a drop");
+            var dropped = new System.Net.WebException("The connection was dropped.");
+            try
+            {
+                GameHost.Tap(400, 422);
+                Failed(() => Globals.frmBeltList, "torteno_service_SyncHighScoreInfoCompleted", new ShurikenNinjaDroid.SGSService.SyncHighScoreInfoCompletedEventArgs(null, dropped));
+                Assert.Equal("CANNOT CONNECT TO SERVERS. TRY AGAIN LATER.", GameHost.Run(() => GameHost.Field<Label>(Globals.frmBeltList, "lblHeaderMessage").Text));
+                Home();
+
+                OpenRecentList();
+                GameHost.Run(() => InProgress(Globals.frmUserLevelDownload));
+                Failed(() => Globals.frmUserLevelDownload, "torteno_service_GetNinjaLevelListCompleted", new ShurikenNinjaDroid.SGSService.GetNinjaLevelListCompletedEventArgs(null, dropped));
+                Assert.StartsWith("Sorry, we failed to retrieve", Dl<Label>("lblMessage").Text);
+                Recent();
+                Assert.Equal("After a drop", RowNames()[0]);
+
+                GameHost.Tap(40, 120);
+                GameHost.Run(() => InProgress(Globals.frmUserLevelConfirm));
+                Failed(() => Globals.frmUserLevelConfirm, "torteno_service_GetLevelDataCompleted", new ShurikenNinjaDroid.SGSService.GetLevelDataCompletedEventArgs(null, dropped));
+                Assert.StartsWith("Sorry, we failed to download", GameHost.Run(() => GameHost.Field<Label>(Globals.frmUserLevelConfirm, "lblMessage").Text));
+                GameHost.Tap(175, 425);
+                Until(() => Globals.frmUserLevels.Visible);
+            }
+            finally
+            {
+                Home();
+                GameHost.Delete("*.plv");
+            }
+        }
+
+        /// <summary>Sets from the Windows 8 app carry fractional points; they are read the same whatever the device's decimal separator.</summary>
+        [Fact]
+        public void AWin8SetsPointsAreWholeNumbersOnADeviceWithADecimalComma()
+        {
+            GameHost.Delete("*.plv");
+            GameHost.Run(() =>
+            {
+                var set = new CustomLevels { Collection = { new Level { Version = "1.0", NinjaX = 100, NinjaY = 300, Difficulty = 1, Stars = { "normal" }, Targets = { new Microsoft.Xna.Framework.Point(500, 100) } } } };
+                var xml = new StringWriter();
+                new XmlSerializer(typeof(CustomLevels)).Serialize(xml, set);
+                Globals.torteno_service.UploadLevelsWithTypeAsync("other tablet", "Shuriken Physics", "Tablet",
+                    xml.ToString().Replace("<X>500</X>", "<X>500.75</X>").Replace("<Y>100</Y>", "<Y>100.25</Y>"), "", "WIN8");
+            });
+            var culture = GameHost.Run(() => System.Globalization.CultureInfo.CurrentCulture);
+            try
+            {
+                OpenRecentList();
+                GameHost.Run(() => System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE"));
+                string id = DownloadNewest();
+                Assert.Equal(new Microsoft.Xna.Framework.Point(500, 100), LoadSet(id + ".plv").Collection[0].Targets[0]);
+            }
+            finally
+            {
+                GameHost.Run(() => System.Globalization.CultureInfo.CurrentCulture = culture);
+                Home();
+                GameHost.Delete("*.plv");
             }
         }
 

@@ -16,26 +16,29 @@ using Microsoft.Xna.Framework;
 
 namespace ShurikenNinjaDroid.SGSService
 {
+    /// <summary>A reply; one of a failed call carries its Error, and reading its Result throws it.</summary>
     public class StringResultEventArgs : AsyncCompletedEventArgs
     {
-        public StringResultEventArgs(string result) : base(null, false, null) { Result = result; }
+        private readonly string result;
 
-        public string Result { get; }
+        public StringResultEventArgs(string result, Exception error) : base(error, false, null) { this.result = result; }
+
+        public string Result { get { RaiseExceptionIfNecessary(); return result; } }
     }
 
     public class GetNinjaLevelListCompletedEventArgs : StringResultEventArgs
     {
-        public GetNinjaLevelListCompletedEventArgs(string result) : base(result) { }
+        public GetNinjaLevelListCompletedEventArgs(string result, Exception error = null) : base(result, error) { }
     }
 
     public class GetLevelDataCompletedEventArgs : StringResultEventArgs
     {
-        public GetLevelDataCompletedEventArgs(string result) : base(result) { }
+        public GetLevelDataCompletedEventArgs(string result, Exception error = null) : base(result, error) { }
     }
 
     public class SyncHighScoreInfoCompletedEventArgs : StringResultEventArgs
     {
-        public SyncHighScoreInfoCompletedEventArgs(string result) : base(result) { }
+        public SyncHighScoreInfoCompletedEventArgs(string result, Exception error = null) : base(result, error) { }
     }
 
     public delegate void GetNinjaLevelListCompletedEventHandler(object sender, GetNinjaLevelListCompletedEventArgs e);

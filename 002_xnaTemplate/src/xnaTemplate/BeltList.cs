@@ -244,6 +244,13 @@ namespace xnaTemplate
         /// </summary>
         void torteno_service_SyncHighScoreInfoCompleted(object sender, ShurikenNinjaDroid.SGSService.SyncHighScoreInfoCompletedEventArgs e)
         {
+            // A failed call has no result to read; the header says so, as with no network.
+            if (e.Error != null)
+            {
+                lblHeaderMessage.Text = "CANNOT CONNECT TO SERVERS. TRY AGAIN LATER.";
+                lblHeaderMessage.Font = Resources.Fonts["fonts/LastNinja14"];
+                return;
+            }
             HandleScores(e.Result);
         }
         void cmdMaster_LeftClicked(Control sender)
@@ -639,8 +646,9 @@ namespace xnaTemplate
 
         }
         /// <summary>
-        /// Only digits, the characters from 'A' to 'z', and . _ space | ~ ! are kept. Everything
-        /// else is removed without replacement, so the result can be shorter or empty.
+        /// Only digits, the characters from 'A' to 'z', and . _ space ! are kept. Everything else,
+        /// the reply's separators | and ~ among it, is removed without replacement, so the result
+        /// can be shorter or empty.
         /// </summary>
         public string RemoveSpecialCharacters(string str)
         {
@@ -649,7 +657,7 @@ namespace xnaTemplate
             {
                 if ((str[i] >= '0' && str[i] <= '9')
                     || (str[i] >= 'A' && str[i] <= 'z')
-                    || (str[i] == '.' || str[i] == '_' || str[i] == ' ' || str[i] == '|' || str[i] == '~' || str[i] == '!'))
+                    || (str[i] == '.' || str[i] == '_' || str[i] == ' ' || str[i] == '!'))
                 {
                     sb.Append(str[i]);
                 }

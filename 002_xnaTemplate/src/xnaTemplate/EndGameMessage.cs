@@ -591,6 +591,7 @@ namespace xnaTemplate
                 else
                 {
                     this.pbStar.Visible = false;
+                    this.lblHeader.Text = "";
                 }
             }
             else

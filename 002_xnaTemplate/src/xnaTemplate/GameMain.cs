@@ -125,12 +125,12 @@ namespace xnaTemplate
         {
             // Drawn every frame first; later screens draw over it, so it shows only while nothing
             // covers it.
-            _spriteBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Deferred, Microsoft.Xna.Framework.Graphics.BlendState.NonPremultiplied, null, null, null, null, FenroNia.Internal.Manager.screenManager.Scale);
+            _spriteBatch.Begin(Microsoft.Xna.Framework.Graphics.SpriteSortMode.Deferred, Microsoft.Xna.Framework.Graphics.BlendState.NonPremultiplied, null, null, null, null, FenroNia.Internal.Manager?.screenManager.Scale ?? Microsoft.Xna.Framework.Matrix.Identity);
             _spriteBatch.DrawString(loadingFont, loadingString, loadingPosition, Microsoft.Xna.Framework.Color.Gold);
             _spriteBatch.End();
 
-            // Null after Exiting has run, so screens are no longer drawn then; the Begin call
-            // above still reads the manager.
+            // Null after Exiting has run, so screens are no longer drawn then, and the Begin call
+            // above draws unscaled.
             if (FenroNia.Internal.Manager != null)
             {
                 FenroNia.Internal.Manager.screenManager.BeginDraw();

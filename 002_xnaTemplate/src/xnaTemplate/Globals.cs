@@ -78,9 +78,8 @@ namespace xnaTemplate
 
         /// <summary>
         /// Puts every static back to its starting state so HandleLoading rebuilds everything from
-        /// the first step. beltCheck must be cleared too, or the belt step would be skipped.
-        /// filesLoaded is not cleared here, so the master, physics, custom and free level files and
-        /// custom scores are not reloaded after a reset.
+        /// the first step. beltCheck and filesLoaded must be cleared too, or the belt step and the
+        /// level files and custom scores would be skipped.
         /// </summary>
         public static void ResetStatics()
         {
@@ -88,6 +87,7 @@ namespace xnaTemplate
             cur_menu_idx = 0;
             SwitchSong = false;
             beltCheck = false;
+            filesLoaded = false;
 
             m_serializers = null;
             m_gamelevels = null;
@@ -450,7 +450,7 @@ namespace xnaTemplate
         /// Handles one back step, acting on the topmost visible screen in the order checked here,
         /// so put overlays before the screens beneath them. Returns true only when no screen
         /// matched, after saving the menu index. The caller is expected to treat true as leaving
-        /// the app.
+        /// the app. A screen not made yet, while loading runs, is passed over.
         /// </summary>
         public static bool HandleBackButton()
         {
@@ -570,7 +570,7 @@ namespace xnaTemplate
                 frmDesignMessage.Hide();
                 frmDesignLevels.Show();
             }
-            else if (frmDesigner.Visible)
+            else if (frmDesigner != null && frmDesigner.Visible)
             {
                 // Saves the edited level and then the custom level list before leaving, so back
                 // never loses designer work.
@@ -580,42 +580,42 @@ namespace xnaTemplate
                 frmDesigner.Hide();
                 frmDesignLevels.Show();
             }
-            else if (frmClassicBest.Visible)
+            else if (frmClassicBest != null && frmClassicBest.Visible)
             {
                 frmClassicBest.Hide();
                 frmMain.Show();
             }
-            else if (frmAbout.Visible)
+            else if (frmAbout != null && frmAbout.Visible)
             {
                 frmAbout.Hide();
                 frmMain.Show();
             }
-            else if (frmSettings.Visible)
+            else if (frmSettings != null && frmSettings.Visible)
             {
                 frmSettings.Hide();
                 frmMain.Show();
             }
-            else if (frmFreeStart.Visible)
+            else if (frmFreeStart != null && frmFreeStart.Visible)
             {
                 frmFreeStart.Hide();
                 frmMain.Show();
             }
-            else if (frmUserLevels.Visible)
+            else if (frmUserLevels != null && frmUserLevels.Visible)
             {
                 frmUserLevels.Hide();
                 frmMain.Show();
             }
-            else if (frmUserLevelDownload.Visible)
+            else if (frmUserLevelDownload != null && frmUserLevelDownload.Visible)
             {
                 frmUserLevelDownload.Hide();
                 frmUserLevels.Show();
             }
-            else if (frmUserLevelConfirm.Visible)
+            else if (frmUserLevelConfirm != null && frmUserLevelConfirm.Visible)
             {
                 frmUserLevelConfirm.Hide();
                 frmUserLevelDownload.Show();
             }
-            else if (frmTutorial.Visible)
+            else if (frmTutorial != null && frmTutorial.Visible)
             {
                 frmTutorial.Hide();
                 if (frmTutorial.PromptType == "HELP")
@@ -632,14 +632,14 @@ namespace xnaTemplate
             {
                 // Both branches save the current menu index, so the menu position is restored on
                 // the next launch.
-                if (frmMain.Visible)
+                if (frmMain != null && frmMain.Visible)
                 {
-                    m_serializers.SaveFlag("menu_idx.dat", Globals.cur_menu_idx.ToString());
+                    m_serializers?.SaveFlag("menu_idx.dat", Globals.cur_menu_idx.ToString());
                     return true;
                 }
                 else
                 {
-                    m_serializers.SaveFlag("menu_idx.dat", Globals.cur_menu_idx.ToString());
+                    m_serializers?.SaveFlag("menu_idx.dat", Globals.cur_menu_idx.ToString());
                     return true;
                 }
             }

@@ -74,14 +74,14 @@ namespace xnaTemplate
                         opacity = .25f;
                     }
 
-                    meterColor = new Color(60, 60, 60, opacity);
+                    meterColor = new Color(60, 60, 60, (int)(opacity * 255));
                     if (Globals.SelectedMode == VersionOfGame.PHYSICS)
                     {
                         // In PHYSICS mode, up to 19:59 local time, the dots are a little darker
                         // and 0.2 more opaque.
                         if (DateTime.Now.Hour <= 19)
                         {
-                            meterColor = new Color(50, 50, 50, opacity + .2f);
+                            meterColor = new Color(50, 50, 50, (int)((opacity + .2f) * 255));
                         }
                     }
                     x = this.Dots[iC].X;

@@ -113,6 +113,13 @@ namespace xnaTemplate
 
         void torteno_service_GetLevelDataCompleted(object sender, ShurikenNinjaDroid.SGSService.GetLevelDataCompletedEventArgs e)
         {
+            // A failed call has no result to read; it is reported as a failed start is.
+            if (e.Error != null)
+            {
+                this.ServiceCallInProgress = false;
+                this.lblMessage.Text = "Sorry, we failed to download your level set.  Please try again later.";
+                return;
+            }
             HandleLevelDownload(e.Result);
         }
 
@@ -222,7 +229,7 @@ namespace xnaTemplate
                 //the part of the X data to parse
                 string x_part = wdata.Substring(x + 3, x_length);
                 float x_val = 0;
-                float.TryParse(x_part, out x_val);
+                float.TryParse(x_part, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out x_val);
                 x_part = ((int)x_val).ToString();
 
                 //the rest of the data
@@ -244,7 +251,7 @@ namespace xnaTemplate
                 //the part of the Y data to parse
                 string y_part = wdata.Substring(y + 3, y_length);
                 float y_val = 0;
-                float.TryParse(y_part, out y_val);
+                float.TryParse(y_part, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out y_val);
                 y_part = ((int)y_val).ToString();
 
                 //the rest of the data

@@ -705,6 +705,16 @@ namespace xnaTemplate
         /// </summary>
         private void torteno_service_GetNinjaLevelListCompleted(object sender, ShurikenNinjaDroid.SGSService.GetNinjaLevelListCompletedEventArgs e)
         {
+            // A failed call has no result to read; it is reported as a failed start is.
+            if (e.Error != null)
+            {
+                cmdPrev10.Visible = false;
+                cmdNext10.Visible = false;
+
+                ServiceCallInProgress = false;
+                lblMessage.Text = "Sorry, we failed to retrieve level sets.  Please try again later.";
+                return;
+            }
             HandleLevelListResults(e.Result);
         }
 
