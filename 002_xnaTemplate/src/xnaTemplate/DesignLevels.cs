@@ -323,7 +323,7 @@ namespace xnaTemplate
             {
                 string filename = Levels.FileName;
 
-                var store = IsolatedStorageFile.GetUserStoreForApplication();
+                using var store = IsolatedStorageFile.GetUserStoreForApplication();
 
                 // GetFileNames takes a search pattern. The Contains check then makes sure only an
                 // exact match is deleted.

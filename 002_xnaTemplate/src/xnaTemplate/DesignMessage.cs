@@ -174,8 +174,8 @@ namespace xnaTemplate
             if (high > -1)
             {
                 // The invariant culture keeps the group separator fixed whatever the device
-                // locale, so 12345 shows as "12,345".
-                this.lblBestHeader.Text = "Best Score: " + high.ToString("##,#", System.Globalization.CultureInfo.InvariantCulture);
+                // locale, so 12345 shows as "12,345" and 0 as "0".
+                this.lblBestHeader.Text = "Best Score: " + high.ToString("#,0", System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {

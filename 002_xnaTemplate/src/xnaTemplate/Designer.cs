@@ -206,7 +206,7 @@ namespace xnaTemplate
                 // The byte channels passed as floats clamp to full intensity. The result is plain
                 // white at the given alpha, which the NonPremultiplied blend state respects.
                 Color shadowColor = new Color((float)Color.White.R, (float)Color.White.G, (float)Color.White.B, 0.5f);
-                spriteBatch.Draw(Resources.Images["images/shadow"], ShadowBounds, null, shadowColor, -Rotation, ShadowOrigin, SpriteEffects.None, 1f);
+                spriteBatch.Draw(Resources.Images["images/shadow"], ShadowBounds, null, shadowColor, -DrawAngle, ShadowOrigin, SpriteEffects.None, 1f);
             }
 
             /// <summary>
@@ -780,7 +780,7 @@ namespace xnaTemplate
             public void DrawShadow(SpriteBatch spriteBatch)
             {
                 Color shadowColor = new Color((float)Color.White.R, (float)Color.White.G, (float)Color.White.B, 0.5f);
-                spriteBatch.Draw(Resources.Images["images/shadow"], ShadowBounds, null, shadowColor, -Rotation, ShadowOrigin, SpriteEffects.None, 1f);
+                spriteBatch.Draw(Resources.Images["images/shadow"], ShadowBounds, null, shadowColor, -DrawAngle, ShadowOrigin, SpriteEffects.None, 1f);
             }
 
             public void Draw(SpriteBatch spriteBatch, float _opacity, float xOffset)

@@ -137,7 +137,7 @@ namespace xnaTemplate
         {
             GameLevels.Master.Clear();
 
-            StreamReader reader = new System.IO.StreamReader(TitleContainer.OpenStream("levels/master.xml"));
+            using StreamReader reader = new System.IO.StreamReader(TitleContainer.OpenStream("levels/master.xml"));
             string text = reader.ReadToEnd();
             // The serializer's reader detects the encoding from the byte order. The stream has no
             // byte order mark, and the XML declaration inside the text still states the original
@@ -163,7 +163,7 @@ namespace xnaTemplate
         {
             GameLevels.Physics.Clear();
 
-            StreamReader reader = new System.IO.StreamReader(TitleContainer.OpenStream("levels/shinto.xml"));
+            using StreamReader reader = new System.IO.StreamReader(TitleContainer.OpenStream("levels/shinto.xml"));
             string text = reader.ReadToEnd();
             MemoryStream byteArray = new MemoryStream(Encoding.Unicode.GetBytes(text));
             CustomLevels customLevels = new CustomLevels();
@@ -463,7 +463,7 @@ namespace xnaTemplate
             else if (Globals.SelectedMode == VersionOfGame.PHYSICS)
                 ___filename = "physics.dat";
 
-            var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
             String[] fNames = store.GetFileNames(___filename);
             List<String> fileStrings = new List<string>(fNames);
 
@@ -496,7 +496,7 @@ namespace xnaTemplate
 
             string ___filename = file_name;
 
-            var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication();
             String[] fNames = store.GetFileNames(___filename);
             List<String> fileStrings = new List<string>(fNames);
 

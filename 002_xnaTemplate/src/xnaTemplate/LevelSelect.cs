@@ -160,8 +160,11 @@ namespace xnaTemplate
                     spLevels.Update();
                 }
             }
-            // This resets the acceleration of the wood background widening. UpdateBackground
-            // increases the rate by 2 each frame until the width reaches pbWoodEndWidth.
+            // This resets the wood background to its start width and the acceleration of its
+            // widening. UpdateBackground increases the rate by 2 each frame until the width
+            // reaches pbWoodEndWidth.
+            pbWoodBg.Size.Width = pbWoodStartWidth;
+            pbWoodBg.Location.X = (800 - pbWoodStartWidth) / 2;
             bgScaleRate = 2;
         }
 

@@ -510,11 +510,11 @@ namespace xnaTemplate
                     {
                         pb.Location.Y += (screenBounds.Height - pb.Size.Height);
                     }
-                    if (pos.X > screenBounds.Width)
+                    if (pos.X > screenBounds.Right)
                     {
                         pb.Location.X -= (screenBounds.Width - pb.Size.Width);
                     }
-                    if (pos.Y > screenBounds.Height)
+                    if (pos.Y > screenBounds.Bottom)
                     {
                         pb.Location.Y -= (screenBounds.Height - pb.Size.Height);
                     }

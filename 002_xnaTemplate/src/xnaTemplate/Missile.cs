@@ -165,8 +165,7 @@ namespace xnaTemplate
 
 
                 Radius = (150f) * ratio / 2f;
-                // SmokeOrigin is taken from the explosion image's size, not from smokeImage.
-                this.SmokeOrigin = new Vector2(this.image.Width / 2, this.image.Height / 2);
+                this.SmokeOrigin = new Vector2(this.smokeImage.Width / 2, this.smokeImage.Height / 2);
                 x = (this.Physics.WorldCenter.X * 10f) + 400 - Radius;
                 y = (-this.Physics.WorldCenter.Y * 10f) + 240 - Radius;
                 referenceImagePos = new Vector2(x, y);

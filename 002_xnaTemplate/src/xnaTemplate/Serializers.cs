@@ -93,7 +93,7 @@ namespace xnaTemplate
         public AdInfo LoadAdInfo()
         {
             string path = "adinfo.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             // GetFileNames treats the argument as a search pattern; the Contains check below
             // confirms an exact name match before opening.
             var filenames = store.GetFileNames(path);
@@ -125,7 +125,7 @@ namespace xnaTemplate
         /// </summary>
         public string LoadFile(string path)
         {
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -151,7 +151,7 @@ namespace xnaTemplate
         {
             bool exists = false;
             string path = "adinfo.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -218,7 +218,7 @@ namespace xnaTemplate
         public Config LoadConfig()
         {
             string path = "config.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -260,7 +260,7 @@ namespace xnaTemplate
 		public CustomScores LoadCustomScores()
         {
             string path = "cscores.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -301,7 +301,7 @@ namespace xnaTemplate
         }
         public CustomScores LoadUserScores(string path)
         {          
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -385,7 +385,7 @@ namespace xnaTemplate
         public LevelTracker LoadLevelTracker()
         {
             string path = "ltrack.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -406,7 +406,7 @@ namespace xnaTemplate
         public LevelTracker LoadMasterTracker()
         {
             string path = "mtrack.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -427,7 +427,7 @@ namespace xnaTemplate
         public LevelTracker LoadPhysicsTracker()
         {
             string path = "ptrack.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -478,7 +478,7 @@ namespace xnaTemplate
         public RoundSesssion LoadGame()
         {
 			string path = "rndsess.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -506,7 +506,7 @@ namespace xnaTemplate
         {
 			bool exists = false;
 			string path = "rndsess.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -529,7 +529,7 @@ namespace xnaTemplate
         public void RemoveSaveGame()
         {
 			string path = "rndsess.dat";
-            var store = IsolatedStorageFile.GetUserStoreForApplication();
+            using var store = IsolatedStorageFile.GetUserStoreForApplication();
             var filenames = store.GetFileNames(path);
             var filelist = new List<string>(filenames);
             if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -547,7 +547,7 @@ namespace xnaTemplate
             bool exists = false;
             try
             {
-                var store = IsolatedStorageFile.GetUserStoreForApplication();
+                using var store = IsolatedStorageFile.GetUserStoreForApplication();
                 var filenames = store.GetFileNames(path);
                 var filelist = new List<string>(filenames);
                 if (filenames != null && filenames.Length > 0 && filelist.Contains(path))
@@ -593,7 +593,7 @@ namespace xnaTemplate
         {
             try
             {
-                var store = IsolatedStorageFile.GetUserStoreForApplication();
+                using var store = IsolatedStorageFile.GetUserStoreForApplication();
                 var filenames = store.GetFileNames(path);
                 var filelist = new List<string>(filenames);
                 if (filenames != null && filenames.Length > 0 && filelist.Contains(path))

@@ -228,7 +228,7 @@ namespace xnaTemplate
 			userLevels.Clear();
 			userScores.Clear();
 
-			IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+			using IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
 
 			string[] files = new string[] { };
 			if (Globals.SelectedMode == VersionOfGame.MASTER)
