@@ -188,6 +188,7 @@ namespace Tests
         [Fact]
         public void ACustomLevelWonOverItsTargetThrowsShowsNoStarOrEarlierHeader()
         {
+            static void EndShown() { for (int i = 0; i < 200 && !GameHost.Run(() => Globals.frmEnd.Visible); i++) GameHost.Frames(); }
             OpenCreator(VersionOfGame.CLASSIC);
             try
             {
@@ -206,14 +207,14 @@ namespace Tests
                     GameHost.Tap(60, 10);              // straight up, off the screen
                     GameHost.Frames(10);
                 }
-                for (int i = 0; i < 200 && !GameHost.Run(() => Globals.frmEnd.Visible); i++) GameHost.Frames();
+                EndShown();
                 Assert.Equal("Keep Trying!", GameHost.Run(() => GameHost.Field<Label>(Globals.frmEnd, "lblHeader").Text));
 
                 GameHost.Tap(390, 250);                 // Restart
                 GameHost.Tap(500, 150);                 // a miss
                 GameHost.Frames(45);
                 GameHost.Tap(500, 350);                 // a hit with the second throw
-                for (int i = 0; i < 200 && !GameHost.Run(() => Globals.frmEnd.Visible); i++) GameHost.Frames();
+                EndShown();
                 Assert.True(GameHost.Run(() => Globals.frmEnd.Winner && Globals.frmEnd.Throws == 2 && !GameHost.Field<PictureBox>(Globals.frmEnd, "pbStar").Visible));
                 Assert.Equal("", GameHost.Run(() => GameHost.Field<Label>(Globals.frmEnd, "lblHeader").Text));
             }

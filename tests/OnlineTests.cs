@@ -255,7 +255,10 @@ namespace Tests
 
         /// <summary>The reply of a call that failed on the way (a dropped connection), to a screen's handler.</summary>
         static void Failed(Func<object> screen, string handler, System.ComponentModel.AsyncCompletedEventArgs reply) => GameHost.Run(() =>
-            screen().GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(screen(), new object[] { Globals.torteno_service, reply }));
+        {
+            object form = screen();
+            form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { Globals.torteno_service, reply });
+        });
 
         static void InProgress(object screen) => screen.GetType().GetField("ServiceCallInProgress", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(screen, true);
 
